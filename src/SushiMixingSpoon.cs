@@ -4,7 +4,7 @@
  */
 namespace Sushi
 {
-    using Game;
+    using global::Game;
 
     /// <summary>
     ///     Dedicated class for the Sushi Mixing Spoon base game tool. Inherits from <see cref="MovableTool"/>.

@@ -89,7 +89,7 @@ namespace Sushi
         {
             // Converts the numeric score with the rating thresholds from the dish evaluation
             // configuration.
-            return Configurations.Sushi.DishEvaluation.ConfigData.GetCustomerRating(score);
+            return Game.Configurations.Sushi.DishEvaluation.ConfigData.GetCustomerRating(score);
         }
     }
 }

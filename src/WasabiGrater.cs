@@ -11,7 +11,7 @@ namespace Sushi
 {
     using System;
     using LanleTix;
-    using Game;
+    using global::Game;
     using UnityEngine;
 
     /// <summary>

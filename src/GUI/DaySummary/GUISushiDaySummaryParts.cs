@@ -1,0 +1,53 @@
+/*
+ * Parts of the day summary: the common info panel (the day and its money) and a row of the served
+ * dishes list, which reports a click on it and shows whether it is selected.
+ */
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Sushi.GUI.DaySummary
+{
+    public class GUISushiDaySummaryCommonInfo : MonoBehaviour
+    {
+        [SerializeField] private GUISushiDaySummaryMoneyInfo moneyInfo;
+        [SerializeField] private TMPro.TMP_Text dayLabel;
+
+        public void Refresh(int day)
+        {
+            dayLabel.text = day.ToString();
+            moneyInfo.Refresh(Game.CurrentSushiGameService.DataArchive.GetDayData(day));
+        }
+    }
+
+    public class GUISushiDaySummaryDishControl : MonoBehaviour
+    {
+        [SerializeField] private Button selectButton;
+        [SerializeField] private AutoLocalizedTextMeshProUGUI nameLabel;
+        [SerializeField] private AutoLocalizedTextMeshProUGUI customerTypeLabel;
+        [SerializeField] private GameObject selectedMarker;
+
+        public event Action<GUISushiDaySummaryDishControl> SelectTriggered;
+
+        public DishInfoData Data { get; private set; }
+        public bool IsSelected { get; private set; }
+
+        private void Awake()
+        {
+            selectButton.onClick.AddListener(() => SelectTriggered?.Invoke(this));
+        }
+
+        public void Show(DishInfoData data)
+        {
+            Data = data;
+            nameLabel.text = data.HeaderLocId;
+            customerTypeLabel.text = data.CustomerTypeLocId;
+        }
+
+        public void SetSelected(bool selected)
+        {
+            IsSelected = selected;
+            selectedMarker.SetActive(selected);
+        }
+    }
+}

@@ -1,0 +1,114 @@
+/*
+ * The program's start. Awake loads the configuration and product data from the Data folder,
+ * creates the services behind Game, the game manager, the player's cash and the phone with its
+ * apps, and initializes the sushi game. Start, once the kitchen scene around it has woken, begins
+ * the game: the customers controllers get their configuration and provider, and a new game
+ * applies the player's tutorial choice. Every frame advances the sushi game.
+ */
+using System;
+using System.IO;
+using Baking.GUI.PhoneUI;
+using ObjectContainers;
+using Sushi.Configuration;
+using Sushi.GUI.Phone;
+using Sushi.GUI.Phone.Gacha;
+using Sushi.GUI.Phone.Tutorial;
+using UnityEngine;
+
+namespace Sushi
+{
+    public class SushiBootstrap : MonoBehaviour
+    {
+        public const string TUTORIAL_SELECTION_PREF = "SushiTutorialSelection";
+
+        [SerializeField] private string dataFolder;
+        [SerializeField] private float startingCash = 1000f;
+        [SerializeField] private SushiCustomersProvider customersProvider;
+
+        public PhoneController Phone { get; private set; }
+
+        private void Awake()
+        {
+            string folder = string.IsNullOrEmpty(dataFolder) ? Path.Combine(AppContext.BaseDirectory, "Data") : dataFolder;
+            Game.Configurations = new GameConfigurations(SushiConfiguration.Load(folder));
+            Localization.Load(SushiConfiguration.LoadFile<Localization.Data>(folder, "Localization.json"));
+            var productsData = SushiConfiguration.LoadFile<ProductsManager.Data>(folder, "Products.json");
+
+            Game.Input = new GameInput();
+            Game.SaveLoadManager = new SaveLoadManager();
+            Game.Coroutines = gameObject.AddComponent<CoroutineRunner>();
+            Game.KitchenServices = new KitchenServices(new ObjectContainer(), gameObject.AddComponent<KitchenInput>());
+
+            gameObject.AddComponent<GameManager>();
+            gameObject.AddComponent<ProductsManager>().Init(productsData.groups);
+            gameObject.AddComponent<PlayerStats>().ChangeCash(startingCash, PlayerStats.CashType.DUMMY);
+            Phone = CreatePhone();
+
+            var service = new SushiGameService();
+            Game.CurrentSushiGameService = service;
+            service.Tutorial.Initialize(null);
+            service.PlayerStats.Initialize();
+            service.SushiTime.Initialize(Game.Configurations.Sushi.Common.Day);
+            service.DataArchive.Initialize(PlayerStats.Me);
+        }
+
+        private void Start()
+        {
+            foreach (var controller in FindObjectsOfType<SushiCustomersController>())
+            {
+                controller.Init(Game.Configurations.Sushi.Customers, customersProvider);
+            }
+
+            Game.CurrentSushiGameService.Tutorial.PrepareTutorialsNewGame(PlayerPrefs.GetInt(TUTORIAL_SELECTION_PREF, 1) > 0);
+            GameManager.DuringGame = true;
+        }
+
+        private void Update()
+        {
+            Game.CurrentSushiGameService.Update(Time.deltaTime);
+        }
+
+        private void OnDestroy()
+        {
+            GameManager.DuringGame = false;
+            foreach (var controller in FindObjectsOfType<SushiCustomersController>())
+            {
+                controller.Deinit();
+            }
+        }
+
+        /// <summary>
+        /// The phone as its prefab holds it: a hidden window with the sushi apps.
+        /// </summary>
+        private PhoneController CreatePhone()
+        {
+            var phoneObject = new GameObject("Phone");
+            phoneObject.SetActive(false);
+            var window = new GameObject("Window");
+            window.transform.SetParent(phoneObject.transform, false);
+            window.SetActive(false);
+            var apps = new System.Collections.Generic.List<MobileApp>
+            {
+                CreateApp<SushiGachaApp>(window),
+                CreateApp<SushiContactsApp>(window),
+                CreateApp<SushiPerksApp>(window),
+                CreateApp<SushiShopApp>(window),
+                CreateApp<SushiRecipesApp>(window),
+                CreateApp<TutorialApp>(window),
+            };
+            var phone = phoneObject.AddComponent<PhoneController>();
+            EngineHost.SetField(phone, "window", window);
+            EngineHost.SetField(phone, "apps", apps);
+            phoneObject.SetActive(true);
+            return phone;
+        }
+
+        private static T CreateApp<T>(GameObject window) where T : MobileApp
+        {
+            var appObject = new GameObject(typeof(T).Name);
+            appObject.transform.SetParent(window.transform, false);
+            appObject.SetActive(false);
+            return appObject.AddComponent<T>();
+        }
+    }
+}
