@@ -45,7 +45,15 @@ namespace Sushi.Example
             kitchen.Root = new GameObject("Kitchen");
             kitchen.Root.SetActive(false);
             kitchen.BuildCore();
-            kitchen.BuildStations();
+            kitchen.BuildCuttingMachine();
+            kitchen.BuildWasabiGrater();
+            kitchen.BuildNigiriStand();
+            kitchen.BuildCheckout();
+            kitchen.BuildCustomers();
+            kitchen.BuildDayPhases();
+            kitchen.BuildDaySummary();
+            kitchen.BuildBeltTrophies();
+            kitchen.BuildTutorialStations();
             kitchen.wiring.ForEach(x => x());
 
             bootstrapObject.SetActive(true);
@@ -53,7 +61,16 @@ namespace Sushi.Example
             return kitchen;
         }
 
-        partial void BuildStations();
+        // Each station is built by its own part of this class (Kitchen.<Station>.cs).
+        partial void BuildCuttingMachine();
+        partial void BuildWasabiGrater();
+        partial void BuildNigiriStand();
+        partial void BuildCheckout();
+        partial void BuildCustomers();
+        partial void BuildDayPhases();
+        partial void BuildDaySummary();
+        partial void BuildBeltTrophies();
+        partial void BuildTutorialStations();
 
         private void BuildCore()
         {

@@ -11,8 +11,6 @@ using Baking.GUI.PhoneUI;
 using ObjectContainers;
 using Sushi.Configuration;
 using Sushi.GUI.Phone;
-using Sushi.GUI.Phone.Gacha;
-using Sushi.GUI.Phone.Tutorial;
 using UnityEngine;
 
 namespace Sushi
@@ -42,7 +40,7 @@ namespace Sushi
             gameObject.AddComponent<GameManager>();
             gameObject.AddComponent<ProductsManager>().Init(productsData.groups);
             gameObject.AddComponent<PlayerStats>().ChangeCash(startingCash, PlayerStats.CashType.DUMMY);
-            Phone = CreatePhone();
+            Phone = PhonePrefab.Create();
 
             var service = new SushiGameService();
             Game.CurrentSushiGameService = service;
@@ -75,40 +73,6 @@ namespace Sushi
             {
                 controller.Deinit();
             }
-        }
-
-        /// <summary>
-        /// The phone as its prefab holds it: a hidden window with the sushi apps.
-        /// </summary>
-        private PhoneController CreatePhone()
-        {
-            var phoneObject = new GameObject("Phone");
-            phoneObject.SetActive(false);
-            var window = new GameObject("Window");
-            window.transform.SetParent(phoneObject.transform, false);
-            window.SetActive(false);
-            var apps = new System.Collections.Generic.List<MobileApp>
-            {
-                CreateApp<SushiGachaApp>(window),
-                CreateApp<SushiContactsApp>(window),
-                CreateApp<SushiPerksApp>(window),
-                CreateApp<SushiShopApp>(window),
-                CreateApp<SushiRecipesApp>(window),
-                CreateApp<TutorialApp>(window),
-            };
-            var phone = phoneObject.AddComponent<PhoneController>();
-            EngineHost.SetField(phone, "window", window);
-            EngineHost.SetField(phone, "apps", apps);
-            phoneObject.SetActive(true);
-            return phone;
-        }
-
-        private static T CreateApp<T>(GameObject window) where T : MobileApp
-        {
-            var appObject = new GameObject(typeof(T).Name);
-            appObject.transform.SetParent(window.transform, false);
-            appObject.SetActive(false);
-            return appObject.AddComponent<T>();
         }
     }
 }
