@@ -1,8 +1,8 @@
 /*
- * A physical piece of a product that the player can carry: its stats (product id, grams, quality
- * and thermal state), its knife cuts and physics. A click with an empty hand picks it up.
- * SushiProductPart adds the ingredients a sushi piece is made of, so that dishes can be
- * evaluated; Nigiri and BlobProductPart are its kinds on the nigiri stand.
+ * A physical piece of a product that the player can carry: its stats (product id, grams, quality,
+ * thermal state and whether it was fried in tempura), its knife cuts and physics. A click with
+ * an empty hand picks it up. SushiProductPart adds the ingredients a sushi piece is made of, so
+ * that dishes can be evaluated; Nigiri and BlobProductPart are its kinds on the nigiri stand.
  */
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace Sushi
         public float quality;
         public float temperature;
         public float cookedLevel;
+        public bool tempura;
 
         public ProductPartStats Clone() => (ProductPartStats) MemberwiseClone();
 
@@ -82,20 +83,28 @@ namespace Sushi
     }
 
     /// <summary>
-    /// A sushi piece, or a part that goes into one; its ingredients map product ids to grams, and
-    /// a piece with no other ingredient is made of its own product.
+    /// A sushi piece, or a part that goes into one: its own product and the ingredients added to
+    /// it (a topping, wasabi, a filling), each with its grams and state, and the art mistakes made
+    /// on it (set as it is shaped and decorated).
     /// </summary>
     public class SushiProductPart : ProductPart, ISushiDishElement
     {
         public new static event Action<SushiProductPart> Clicked;
 
         [SerializeField] private SushiRecipe.Type recipeType;
-        [SerializeField] private List<Ingredient> ingredients = new List<Ingredient>();
+        [SerializeField] private RequirementType artMistakes;
+        [SerializeField] private List<ProductPartStats> ingredients = new List<ProductPartStats>();
 
         public SushiRecipe.Type RecipeType
         {
             get => recipeType;
             set => recipeType = value;
+        }
+
+        public RequirementType ArtMistakes
+        {
+            get => artMistakes;
+            set => artMistakes = value;
         }
 
         public int ProductId => ID;
@@ -106,30 +115,20 @@ namespace Sushi
             base.OnLeftClick();
         }
 
-        public void AddIngredient(int productId, float mass)
-        {
-            ingredients.Add(new Ingredient { productId = productId, mass = mass });
-        }
+        public void AddIngredient(ProductPartStats ingredient) => ingredients.Add(ingredient.Clone());
 
-        public float GetMass() => ingredients.Count == 0 ? stats.quantity : ingredients.Sum(x => x.mass);
+        public bool HasIngredient(Predicate<ProductPartStats> match) => ingredients.Exists(match);
+
+        public float GetMass() => stats.quantity + ingredients.Sum(x => x.quantity);
 
         public void GetAllProductIds(List<int> productIds)
         {
-            productIds.AddRange(ingredients.Count == 0 ? new[] { ID } : ingredients.Select(x => x.productId).Distinct());
+            productIds.AddRange(ingredients.Select(x => x.productID).Prepend(ID).Distinct());
         }
 
         public float GetProductMass(int productId)
         {
-            return ingredients.Count == 0
-                ? productId == ID ? stats.quantity : 0f
-                : ingredients.Where(x => x.productId == productId).Sum(x => x.mass);
-        }
-
-        [Serializable]
-        private class Ingredient
-        {
-            public int productId;
-            public float mass;
+            return (productId == ID ? stats.quantity : 0f) + ingredients.Where(x => x.productID == productId).Sum(x => x.quantity);
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Dish evaluation settings: the score thresholds of each customer rating, the experience and money
- * rewards, and the loc ids of the passed and failed requirement texts.
+ * rewards, the addons' products, and the loc ids of the passed and failed requirement texts.
  */
 using System;
 using System.Collections.Generic;
@@ -29,6 +29,10 @@ namespace Sushi.Configuration
         [SerializeField] private List<SushiDishRatingFloatPair> ratingThresholds = new List<SushiDishRatingFloatPair>();
         [SerializeField] private SushiDishExpRewards expRewards = new SushiDishExpRewards();
         [SerializeField] private SushiDishMoneyRewards moneyRewards = new SushiDishMoneyRewards();
+        /// <summary>
+        /// The product of each addon: a part of it on a plate is an addon, not a piece of the dish.
+        /// </summary>
+        [SerializeField] private List<SushiAddonTypeIntPair> addonProducts = new List<SushiAddonTypeIntPair>();
 
         public SushiDishExpRewards ExpRewards => expRewards;
         public SushiDishMoneyRewards MoneyRewards => moneyRewards;
@@ -48,6 +52,13 @@ namespace Sushi.Configuration
             }
 
             return rating;
+        }
+
+        public bool TryGetAddonType(int productId, out SushiAddonType addonType)
+        {
+            var pair = addonProducts.Find(x => x.Value == productId);
+            addonType = pair?.Key ?? default;
+            return pair != null;
         }
     }
 
@@ -81,6 +92,11 @@ namespace Sushi.Configuration
 
     [Serializable]
     public class SushiMakiFloatPair : SerializablePair<MakiSize, float>
+    {
+    }
+
+    [Serializable]
+    public class SushiAddonTypeIntPair : SerializablePair<SushiAddonType, int>
     {
     }
 }

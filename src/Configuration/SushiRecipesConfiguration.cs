@@ -48,6 +48,10 @@ namespace Sushi
         [SerializeField] private Rarity recipeRarity;
         [SerializeField] private bool isUpgradable;
         [SerializeField] private Type type;
+        /// <summary>
+        /// The size of a maki recipe's pieces, which sets its reward.
+        /// </summary>
+        [SerializeField] private MakiSize makiSize;
         [SerializeField] private List<Product> products = new List<Product>();
 
         public int RecipeId => recipeId;
@@ -56,6 +60,7 @@ namespace Sushi
         public Rarity RecipeRarity => recipeRarity;
         public bool IsUpgradable => isUpgradable;
         public Type RecipeType => type;
+        public MakiSize MakiSize => makiSize;
         public IReadOnlyList<Product> Products => products;
 
         public enum Type

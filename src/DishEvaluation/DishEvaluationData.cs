@@ -17,9 +17,8 @@ namespace Sushi.DishEvaluation
         None = 0,
         Recipe = 1 << 0,
         ProductQuantity = 1 << 1,
-        Temperature = 1 << 2,
-        Shape = 1 << 3,
-        Placement = 1 << 4,
+        Shape = 1 << 2,
+        Placement = 1 << 3,
     }
 
     [Serializable]
@@ -43,12 +42,15 @@ namespace Sushi.DishEvaluation
     }
 
     /// <summary>
-    /// One piece of a dish as the evaluation sees it.
+    /// One piece of a dish as the evaluation sees it: its products with their grams, the art
+    /// mistakes made on it, and whether an added ingredient matches.
     /// </summary>
     public interface ISushiDishElement
     {
         SushiRecipe.Type RecipeType { get; }
         int ProductId { get; }
+        RequirementType ArtMistakes { get; }
+        bool HasIngredient(Predicate<ProductPartStats> match);
         float GetMass();
         void GetAllProductIds(List<int> productIds);
         float GetProductMass(int productId);
