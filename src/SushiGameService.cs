@@ -72,7 +72,8 @@ namespace Sushi
 
     /// <summary>
     /// The upgrade level of each recipe, and whether the products a recipe needs are unlocked: a
-    /// product from a fish supplier is unlocked once the player holds that supplier's belt.
+    /// product from a fish supplier (the fish or its slices) is unlocked once the player holds that
+    /// supplier's belt.
     /// </summary>
     public class SushiRecipesService
     {
@@ -85,12 +86,15 @@ namespace Sushi
         public bool AreRecipeProductsUnlocked(SushiRecipe recipe)
         {
             var progression = Game.Configurations.Sushi.Progression;
+            var sliced = Game.Configurations.Sushi.SlicedProducts;
             MasteryBelt achievedBelt = Game.CurrentSushiGameService.PlayerStats.AchievedBelt;
             foreach (var product in recipe.Products)
             {
                 foreach (var supplier in progression.Suppliers)
                 {
-                    if (supplier.ProductId == product.ProductId && !supplier.Belt.IsContainedIn(achievedBelt))
+                    bool fromSupplier = supplier.ProductId == product.ProductId
+                        || (sliced.IsProductValidForCutting(supplier.ProductId, out var cell) && cell.SlicedProductID == product.ProductId);
+                    if (fromSupplier && !supplier.Belt.IsContainedIn(achievedBelt))
                     {
                         return false;
                     }

@@ -2,6 +2,7 @@
  * The player's sushi progression: level, experience towards the next level, the achieved mastery
  * belt and the gacha points. Experience that fills a level levels up and grants that level's
  * rewards; a new belt is announced through BeltAwarded and marks the suppliers it unlocks as new.
+ * Reaching the maximum level unlocks the gacha points shop and marks its button as new.
  */
 using System;
 using System.Collections.Generic;
@@ -68,6 +69,11 @@ namespace Sushi
                     {
                         AwardBelt(rewards.AwardedBelt);
                     }
+                }
+
+                if (IsMaxLevel())
+                {
+                    Game.CurrentSushiGameService.Notifications.AddBadge(BadgeType.Other, GUI.Phone.Gacha.ShopUnlockedBadgeController.BADGE_ID);
                 }
             }
         }

@@ -80,7 +80,7 @@ namespace CS.GUI
 
     /// <summary>
     /// A row of tab buttons; one is selected at a time, and a click or SelectNext / SelectPrevious
-    /// changes it. With loop set, the selection wraps around the ends.
+    /// changes it. With loop set, the selection wraps around the ends. A hidden tab is not selected.
     /// </summary>
     public class GenericTabs : MonoBehaviour
     {
@@ -101,7 +101,7 @@ namespace CS.GUI
 
         public void Select(int index)
         {
-            if (index != SelectedIndex && index >= 0 && index < tabButtons.Count)
+            if (index != SelectedIndex && index >= 0 && index < tabButtons.Count && tabButtons[index].gameObject.activeSelf)
             {
                 SelectedIndex = index;
                 SelectedChanged?.Invoke();

@@ -1,7 +1,8 @@
 /*
  * The player's phone: a window holding apps, each with its views. The phone is Active while its
  * window shows. Opening an app closes the one that was open; an app initializes its views the
- * first time it opens and raises OnOpen every time.
+ * first time it opens, raises OnOpen every time and shows again the view it was left on (at first
+ * its first view).
  */
 using System;
 using System.Collections.Generic;
@@ -101,16 +102,15 @@ namespace Baking.GUI.PhoneUI
             gameObject.SetActive(true);
             OnOpenApp();
             OnOpen?.Invoke();
-            if (CurrentView == null && views.Count > 0)
+            if (views.Count > 0)
             {
-                ShowView(views[0]);
+                ShowView(CurrentView ?? views[0]);
             }
         }
 
         internal void Close()
         {
             CurrentView?.Hide();
-            CurrentView = null;
             OnCloseApp();
             gameObject.SetActive(false);
         }

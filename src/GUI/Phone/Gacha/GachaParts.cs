@@ -18,7 +18,6 @@ namespace Sushi.GUI.Phone.Gacha
     public class RecipeColorBlock
     {
         public Color background = Color.white;
-        public Color frame = Color.white;
     }
 
     /// <summary>
