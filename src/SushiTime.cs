@@ -27,7 +27,7 @@ namespace Sushi
         public bool Initialized { get; private set; }
         public SushiDayPhase CurrentPhase { get; private set; }
         public float CurrentPhaseTime { get; private set; }
-        public bool TimeLimitEnabled { get; set; }
+        public bool TimeLimitEnabled { get; private set; }
         public bool IsDayOver { get; private set; }
 
         public void Initialize(SushiCommonConfiguration.DayConfiguration dayConfiguration)
