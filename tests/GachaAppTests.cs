@@ -160,8 +160,8 @@ namespace Sushi.Tests
             Game.CurrentSushiGameService.PlayerStats.AddExperience(20);
             recipes.SetRecipeUpgradeLevel(3, 2);
             Reopen();
-            Assert.Equal(new[] { 1, 2, 3 }, Items().Select(x => x.Data.Recipe.RecipeId));
-            Assert.Equal(new[] { 0, 0, 2 }, Items().Select(x => x.Data.RecipeLevel));
+            Assert.Equal(new[] { 1, 2, 4, 3 }, Items().Select(x => x.Data.Recipe.RecipeId));
+            Assert.Equal(new[] { 0, 0, 0, 2 }, Items().Select(x => x.Data.RecipeLevel));
 
             // The hidden shop tab is out of the gamepad's reach.
             ReInput.SetLastActiveControllerType(ControllerType.Joystick);
@@ -173,7 +173,7 @@ namespace Sushi.Tests
             Assert.Same(app, PhoneController.Me.CurrentApp);
 
             ReInput.SetLastActiveControllerType(ControllerType.Mouse);
-            Field<Button>(Items()[2], "button").Press();
+            Field<Button>(Items()[3], "button").Press();
             var details = PhoneController.Me.GetView<RecipeDetailsView>();
             Assert.IsType<SushiRecipesApp>(PhoneController.Me.CurrentApp);
             Assert.True(details.Active);
