@@ -1,7 +1,8 @@
 /*
- * The contacts app's view: a tile per fish supplier and the mastery progress bar.
+ * The contacts app's view: a tile per fish supplier and the mastery progress bar, both filled
+ * each time the view shows.
  */
-using System;
+using System.Linq;
 using Baking.GUI.PhoneUI;
 using UnityEngine;
 
@@ -14,7 +15,10 @@ namespace Sushi.GUI.Phone.Contacts
 
         protected override void OnShowView()
         {
-            throw new NotImplementedException("The contacts app is issue 14.");
+            base.OnShowView();
+            var suppliers = Game.Configurations.Sushi.Progression.Suppliers;
+            tileList.UpdateView(suppliers.Select(x => new FishermanTileData(x, null, x.ProductId)).ToList());
+            progressBar.UpdateState();
         }
     }
 }
