@@ -3,7 +3,8 @@
  * creates the services behind Game, the game manager, the player's cash and the phone with its
  * apps, and initializes the sushi game. Start, once the kitchen scene around it has woken, begins
  * the game: the customers controllers get their configuration and provider, and a new game
- * applies the player's tutorial choice. Every frame advances the sushi game.
+ * applies the player's tutorial choice. Every frame advances the sushi game; the end takes the
+ * tutorial triggers off the events they listen to.
  */
 using System;
 using System.IO;
@@ -69,6 +70,7 @@ namespace Sushi
         private void OnDestroy()
         {
             GameManager.DuringGame = false;
+            Game.CurrentSushiGameService?.Tutorial.Deinitialize();
             foreach (var controller in FindObjectsOfType<SushiCustomersController>())
             {
                 controller.Deinit();

@@ -19,8 +19,13 @@ namespace Sushi.Tests
             EngineHost.PrintLogs = false;
         }
 
-        protected static Kitchen StartKitchen()
+        /// <summary>
+        /// Tutorials are off unless asked for: with them on, a station's first use opens its
+        /// tutorial video on the phone, which stops the kitchen's clicks.
+        /// </summary>
+        protected static Kitchen StartKitchen(bool tutorials = false)
         {
+            PlayerPrefs.SetInt(SushiBootstrap.TUTORIAL_SELECTION_PREF, tutorials ? 1 : 0);
             Kitchen kitchen = Kitchen.Build();
             kitchen.Step();
             return kitchen;
