@@ -23,15 +23,15 @@ namespace Sushi.Example
             Add<RollingMat>("RollingMat", new Vector3(4.5f, 0f, -1.5f));
             Add<TamagoyakiPan>("TamagoyakiPan", new Vector3(6f, 0f, -1.5f));
             Add<TempuraContainer>("TempuraContainer", new Vector3(7.5f, 0f, -1.5f));
-            Add<FishCuttingBoard>("FishCuttingBoard", new Vector3(1.5f, 0f, -3f));
-            SushiKnife = Add<KnifeBetter>("SushiKnife", new Vector3(3f, 0f, -3f));
+            Add<FishCuttingBoard>("FishCuttingBoard", new Vector3(1.5f, 0f, 0f));
+            SushiKnife = Add<KnifeBetter>("SushiKnife", new Vector3(3f, 0f, 0f));
             SushiKnife.assetId = (int) ProductID.SushiKnifeBetter;
-            MakiKnife = Add<KnifeBetter>("MakiKnife", new Vector3(4.5f, 0f, -3f));
+            MakiKnife = Add<KnifeBetter>("MakiKnife", new Vector3(4.5f, 0f, 0f));
             MakiKnife.assetId = (int) ProductID.KnifeForMaki;
-            SushiKnifeContext = Add<SushiKnifeContextTrigger>("SushiKnifeContext", new Vector3(6f, 0f, -3f));
+            SushiKnifeContext = Add<SushiKnifeContextTrigger>("SushiKnifeContext", new Vector3(6f, 0f, 0f));
             Wire(SushiKnifeContext, "knifeAssetId", (int) ProductID.SushiKnifeBetter);
-            Wire(Add<SushiKnifeContextTrigger>("MakiKnifeContext", new Vector3(7.5f, 0f, -3f)), "knifeAssetId", (int) ProductID.KnifeForMaki);
-            Add<InteractableDoorController>("Door", new Vector3(1.5f, 0f, -4.5f));
+            Wire(Add<SushiKnifeContextTrigger>("MakiKnifeContext", new Vector3(7.5f, 0f, 0f)), "knifeAssetId", (int) ProductID.KnifeForMaki);
+            Add<InteractableDoorController>("Door", new Vector3(0f, 0f, 0f));
         }
     }
 }
