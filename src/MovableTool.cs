@@ -1,6 +1,6 @@
 /*
- * A tool the player can carry. A click with an empty hand picks it up; every frame it may show its
- * hints. It saves itself as a movable: where it stands and what it is, so that a load puts it back.
+ * A tool the player can carry. A click with an empty hand picks it up, and one with a held movable
+ * lets that act on it through the context strategies; every frame it may show its hints. It saves itself as a movable: where it stands and what it is, so that a load puts it back.
  */
 using System;
 using System.Collections.Generic;
@@ -22,9 +22,14 @@ namespace Sushi
 
         public override void OnLeftClick()
         {
-            if (Player.Me.ActiveMovable == null)
+            IMovable held = Player.Me.ActiveMovable;
+            if (held == null)
             {
                 Player.Me.Take(this);
+            }
+            else if (held.gameObject.GetComponent<ContextObjectData>() is { } source && GetComponent<ContextObjectData>() is { } destination)
+            {
+                LanleTix.Singleton<ContextStrategyController>.Me.Execute(source, destination);
             }
         }
 

@@ -31,12 +31,12 @@ namespace Sushi
 
         public void MoveToLocalPosition(Vector3 newLocalPosition)
         {
-            // The segment starts at this component's own local position, which nothing here moves;
-            // only the brush mesh object is moved.
-            Vector3 previousPosition = transform.localPosition;
+            // The segment starts where the brush mesh was last placed.
+            Vector3 previousPosition = brushMeshObject.transform.localPosition;
             float distance = Vector3.Distance(previousPosition, newLocalPosition);
             
             accumulatedDistance += distance;
+            brushMeshObject.transform.localPosition = newLocalPosition;
 
             if (accumulatedDistance >= distanceBetweenPaints)
             {
