@@ -134,7 +134,7 @@ namespace Sushi.Tests
             Assert.Same(plate, slot.SlotSpawnPoints[0].spawn);
         }
 
-        private static SushiProductPart Piece(int id, float grams, SushiRecipe.Type type = SushiRecipe.Type.Sashimi, params ProductPartStats[] ingredients)
+        internal static SushiProductPart Piece(int id, float grams, SushiRecipe.Type type = SushiRecipe.Type.Sashimi, params ProductPartStats[] ingredients)
         {
             var part = new GameObject("Piece").AddComponent<SushiProductPart>();
             part.gameObject.AddComponent<PhysicsController>();
@@ -148,7 +148,7 @@ namespace Sushi.Tests
             return part;
         }
 
-        private static SushiPlateContainer PutPlate(SushiCheckoutSlot slot, params SushiProductPart[] parts)
+        internal static SushiPlateContainer PutPlate(SushiCheckoutSlot slot, params SushiProductPart[] parts)
         {
             var plate = new GameObject("Plate").AddComponent<SushiPlateContainer>();
             slot.SlotSpawnPoints[0].RegisterMovable(plate, false, false);

@@ -1,6 +1,7 @@
 /*
- * Parts of the day summary: the common info panel (the day and its money) and a row of the served
- * dishes list, which reports a click on it and shows whether it is selected.
+ * Parts of the day summary: the summary canvas, which opens the main view when a day ends and closes
+ * the day through the finish popup; the common info panel (the day and its money); and a row of the
+ * served dishes list, which reports a click on it and shows whether it is selected.
  */
 using System;
 using UnityEngine;
@@ -8,6 +9,42 @@ using UnityEngine.UI;
 
 namespace Sushi.GUI.DaySummary
 {
+    /// <summary>
+    /// At the end of a day the main view opens for that day. Its finish button asks through the
+    /// popup, whose confirm closes the summary and starts the next day; cancel keeps the summary.
+    /// </summary>
+    public class GUISushiDaySummaryCanvas : MonoBehaviour
+    {
+        [SerializeField] private GUISushiDaySummaryMainView mainView;
+        [SerializeField] private Button finishButton;
+        [SerializeField] private GUISushiDaySummaryFinishPopup finishPopup;
+
+        private static DayFlow DayFlow => Game.CurrentSushiGameService.DayFlow;
+
+        private void Start()
+        {
+            DayFlow.DayEnded += OnDayEnded;
+            finishButton.onClick.AddListener(() => finishPopup.Show(FinishDay, null));
+        }
+
+        private void OnDestroy()
+        {
+            DayFlow.DayEnded -= OnDayEnded;
+        }
+
+        private void OnDayEnded()
+        {
+            mainView.gameObject.SetActive(true);
+            mainView.Show(DayFlow.CurrentDay);
+        }
+
+        private void FinishDay()
+        {
+            mainView.gameObject.SetActive(false);
+            DayFlow.StartNextDay();
+        }
+    }
+
     public class GUISushiDaySummaryCommonInfo : MonoBehaviour
     {
         [SerializeField] private GUISushiDaySummaryMoneyInfo moneyInfo;
