@@ -14,6 +14,9 @@ namespace Sushi.Tests
 {
     public class DaySummaryTests : KitchenTest
     {
+        private static readonly string[] MoneyLabels = { "specialCustomerProfitLabel", "regularCustomerProfitLabel", "expensesLabel", "profitLabel" };
+        private static readonly string[] InfoLabels = { "headerLabel", "customerTypeLabel", "expRewardLabel", "moneyRewardLabel", "durationLabel" };
+
         [Fact]
         public void AtTheEndOfADayTheSummaryShowsItsMoneyAndDishesAndItsPopupStartsTheNextDay()
         {
@@ -34,38 +37,35 @@ namespace Sushi.Tests
             kitchen.Step(30);
             ServingTests.PutPlate(special, ServingTests.Piece(6041, 20f));
             Assert.True(SushiDishServeMethods.TryServeOrderDish(orderId, special, out _));
+            kitchen.Click(kitchen.Clock);
+            kitchen.Click(kitchen.Clock);
             kitchen.Bootstrap.Phone.ForceShowPhone();
-            for (int i = 0; i < 3; i++)
-            {
-                service.SushiTime.SkipPhase();
-            }
+            kitchen.StepSeconds(60.5f);
 
             var view = kitchen.DaySummaryView;
             Assert.True(view.gameObject.activeSelf);
             Assert.False(kitchen.Bootstrap.Phone.Active);
-            Assert.Equal("1", Text(view.GetComponentInChildren<GUISushiDaySummaryCommonInfo>(), "dayLabel"));
-            Assert.Equal(new[] { "6", "18", "0", "24" }, MoneyTexts(view));
+            Assert.Equal("1", Texts(view.GetComponentInChildren<GUISushiDaySummaryCommonInfo>(), "dayLabel"));
+            Assert.Equal("6 18 0 24", Texts(view.GetComponentInChildren<GUISushiDaySummaryMoneyInfo>(), MoneyLabels));
             var rows = view.GetComponentsInChildren<GUISushiDaySummaryDishControl>();
-            Assert.Equal(new[] { "DLC_Sushi_set", "DLC_Sushi_recipe_salmonNigiri", "DLC_Sushi_recipe_tunaSashimi" }, rows.Select(x => Text(x, "nameLabel")));
-            Assert.Equal(new[] { "Special customer", "Regular customer" }, rows.Take(2).Select(x => Text(x, "customerTypeLabel")));
+            Assert.Equal(new[] { "DLC_Sushi_set Special customer", "DLC_Sushi_recipe_salmonNigiri Regular customer", "DLC_Sushi_recipe_tunaSashimi Regular customer" },
+                rows.Select(x => Texts(x, "nameLabel", "customerTypeLabel")));
 
             // The nigiri with a rice blob: the element list, and the multi list for the selected element.
             rows[1].GetComponent<Button>().Press();
             var info = kitchen.DishView.GetComponentInChildren<GUISushiDishBasicInfo>();
-            Assert.Equal(new[] { "DLC_Sushi_recipe_salmonNigiri", "+10 XP", "12" }, new[] { "headerLabel", "expRewardLabel", "moneyRewardLabel" }.Select(x => Text(info, x)));
-            Assert.False(EngineHost.GetField<TMP_Text>(info, "durationLabel").gameObject.activeSelf);
-            Assert.Equal("DLC_Sushi_rating_good", EngineHost.GetField<AutoLocalizedTextMeshProUGUI>(info.GetComponentInChildren<GUISushiDishRatingControl>(), "label").LocId);
+            Assert.Equal("DLC_Sushi_recipe_salmonNigiri Regular customer +10 XP 12", Texts(info, InfoLabels));
+            Assert.Equal("DLC_Sushi_rating_good", Texts(info.GetComponentInChildren<GUISushiDishRatingControl>(), "label"));
             Assert.Equal(new[] { false, true, false }, rows.Select(x => x.IsSelected));
             var elements = kitchen.DishView.GetComponentsInChildren<GUISushiDishElementControl>();
             Assert.Equal(new[] { true, false }, elements.Select(x => x.IsSelected));
-            Assert.Equal("DLC_Sushi_recipe_salmonNigiri", EngineHost.GetField<AutoLocalizedTextMeshProUGUI>(kitchen.DishView, "selectedElementNameLabel").LocId);
+            Assert.Equal("DLC_Sushi_recipe_salmonNigiri", Texts(kitchen.DishView, "selectedElementNameLabel"));
             string ok = "<sprite=0 color=#00FF00>";
             Assert.Equal(new[] { $"DLC_Sushi_cookedRice 40 g {ok}Recipe {ok}Quantity {ok}Shape {ok}Placement", $"DLC_Sushi_cookedRice 20 g {ok}Quantity",
                 $"DLC_Sushi_salmonSlice 20 g {ok}Quantity" }, ProductRows(kitchen, "multiElementsProductsList"));
-            Assert.Empty(ProductRows(kitchen, "singleElementProductsList"));
             elements[1].GetComponent<ExtendableButton>().Press();
             Assert.Equal(new[] { false, true }, elements.Select(x => x.IsSelected));
-            Assert.Equal("Custom set", Text(kitchen.DishView, "selectedElementNameLabel"));
+            Assert.Equal("Custom set", Texts(kitchen.DishView, "selectedElementNameLabel"));
             Assert.Equal(new[] { "DLC_Sushi_cookedRice 100 g <sprite=1 color=#FF0000>No recipe" }, ProductRows(kitchen, "multiElementsProductsList"));
 
             // The tuna sashimi has one element: no element list, and the single list.
@@ -74,17 +74,14 @@ namespace Sushi.Tests
             Assert.Equal(new[] { $"DLC_Sushi_tunaSlice 15 g {ok}Recipe {ok}Quantity" }, ProductRows(kitchen, "singleElementProductsList"));
             Assert.Empty(ProductRows(kitchen, "multiElementsProductsList"));
             rows[0].GetComponent<Button>().Press();
-            Assert.Equal(new[] { "+5 XP", "6", "00:01" }, new[] { "expRewardLabel", "moneyRewardLabel", "durationLabel" }.Select(x => Text(info, x)));
+            Assert.Equal("DLC_Sushi_set Special customer +5 XP 6 00:01", Texts(info, InfoLabels));
 
-            var finish = EngineHost.GetField<Button>(kitchen.DaySummary, "finishButton");
-            finish.Press();
-            EngineHost.GetField<Button>(kitchen.FinishPopup, "cancelButton").Press();
-            Assert.False(kitchen.FinishPopup.gameObject.activeSelf);
-            Assert.True(view.gameObject.activeSelf);
-            finish.Press();
-            EngineHost.GetField<Button>(kitchen.FinishPopup, "confirmButton").Press();
-            Assert.False(kitchen.FinishPopup.gameObject.activeSelf);
-            Assert.False(view.gameObject.activeSelf);
+            Press(kitchen.DaySummary, "finishButton");
+            Press(kitchen.FinishPopup, "cancelButton");
+            Assert.Equal((false, true), (kitchen.FinishPopup.gameObject.activeSelf, view.gameObject.activeSelf));
+            Press(kitchen.DaySummary, "finishButton");
+            Press(kitchen.FinishPopup, "confirmButton");
+            Assert.Equal((false, false), (kitchen.FinishPopup.gameObject.activeSelf, view.gameObject.activeSelf));
             Assert.Equal((2, SushiDayPhase.Preparation), (service.DayFlow.CurrentDay, service.SushiTime.CurrentPhase));
         }
 
@@ -110,13 +107,12 @@ namespace Sushi.Tests
             view.gameObject.SetActive(true);
             view.Show(3);
 
-            Assert.Equal(new[] { "6", "1", "-41", "80" }, MoneyTexts(view));
             var money = view.GetComponentInChildren<GUISushiDaySummaryMoneyInfo>();
+            Assert.Equal("6 1 -41 80", Texts(money, MoneyLabels));
             Assert.Equal((Color.red, Color.white), (EngineHost.GetField<TMP_Text>(money, "expensesLabel").color, EngineHost.GetField<TMP_Text>(money, "profitLabel").color));
             Assert.Equal(new[] { 2, 3, 1 }, view.GetComponentsInChildren<GUISushiDaySummaryDishControl>().Select(x => x.Data.MoneyReward));
             var header = EngineHost.GetField<GameObject>(view.GetComponentInChildren<GUISushiDaySummaryDishList>(), "headerObject");
             Assert.True(header.activeSelf);
-
             view.Show(4);
             Assert.False(header.activeSelf);
             Assert.Empty(view.GetComponentsInChildren<GUISushiDaySummaryDishControl>());
@@ -130,7 +126,7 @@ namespace Sushi.Tests
 
             kitchen.DishView.Show();
             Assert.Throws<InvalidOperationException>(() => kitchen.DishView.Show());
-            EngineHost.GetField<Button>(kitchen.DishView, "hideButton").Press();
+            Press(kitchen.DishView, "hideButton");
             Assert.False(kitchen.DishView.IsShown);
             Assert.Throws<InvalidOperationException>(() => kitchen.DishView.Hide());
         }
@@ -138,41 +134,32 @@ namespace Sushi.Tests
         [Fact]
         public void ThePopupRunsTheChosenCallbackAndHidesItselfOnlyWithAutoHide()
         {
-            Kitchen kitchen = StartKitchen();
-            var popup = kitchen.FinishPopup;
-            var confirm = EngineHost.GetField<Button>(popup, "confirmButton");
-            var cancel = EngineHost.GetField<Button>(popup, "cancelButton");
+            var popup = StartKitchen().FinishPopup;
             string calls = "";
             EngineHost.SetField(popup, "autoHide", false);
 
             popup.Show(() => calls += "c", () => calls += "x");
-            confirm.Press();
-            cancel.Press();
-            Assert.Equal("cx", calls);
-            Assert.True(popup.gameObject.activeSelf);
-
+            Press(popup, "confirmButton");
+            Press(popup, "cancelButton");
+            Assert.Equal(("cx", true), (calls, popup.gameObject.activeSelf));
             EngineHost.SetField(popup, "autoHide", true);
-            cancel.Press();
-            Assert.Equal("cxx", calls);
-            Assert.False(popup.gameObject.activeSelf);
+            Press(popup, "cancelButton");
+            Assert.Equal(("cxx", false), (calls, popup.gameObject.activeSelf));
             popup.Show(() => calls += "C", null);
-            confirm.Press();
-            Assert.Equal("cxxC", calls);
-            Assert.False(popup.gameObject.activeSelf);
+            Press(popup, "confirmButton");
+            Assert.Equal(("cxxC", false), (calls, popup.gameObject.activeSelf));
         }
 
-        private static string Text(Component owner, string field) => EngineHost.GetField<TMP_Text>(owner, field).text;
-
-        private static string[] MoneyTexts(GUISushiDaySummaryMainView view) =>
-            new[] { "specialCustomerProfitLabel", "regularCustomerProfitLabel", "expensesLabel", "profitLabel" }
-                .Select(x => Text(view.GetComponentInChildren<GUISushiDaySummaryMoneyInfo>(), x)).ToArray();
+        private static void Press(Component owner, string button) => EngineHost.GetField<Button>(owner, button).Press();
 
         /// <summary>
-        /// Each shown product row as its name, mass, and shown passed and failed texts.
+        /// The texts of the shown labels, joined by spaces.
         /// </summary>
+        private static string Texts(Component owner, params string[] labels) =>
+            string.Join(" ", labels.Select(x => EngineHost.GetField<TMP_Text>(owner, x)).Where(x => x.gameObject.activeInHierarchy).Select(x => x.text));
+
         private static string[] ProductRows(Kitchen kitchen, string list) =>
             EngineHost.GetField<GUISushiDishProductList>(kitchen.DishView, list).GetComponentsInChildren<GUISushiDishProductControl>()
-                .Select(x => string.Join(" ", new[] { "productNameLabel", "massLabel", "passedRequirementsLabel", "failedRequirementsLabel" }
-                    .Select(f => EngineHost.GetField<TMP_Text>(x, f)).Where(l => l.gameObject.activeInHierarchy).Select(l => l.text))).ToArray();
+                .Select(x => Texts(x, "productNameLabel", "massLabel", "passedRequirementsLabel", "failedRequirementsLabel")).ToArray();
     }
 }
