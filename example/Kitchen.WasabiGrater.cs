@@ -1,7 +1,7 @@
 /*
  * The example's wasabi station: an upright grater with its grating parts (brush, handle with the
  * grated root's visuals, the painted surface and its result), a wasabi root to buy and a container
- * to collect the grated wasabi into.
+ * to collect the grated wasabi into, and a mixing spoon beside them.
  */
 using UnityEngine;
 
@@ -13,6 +13,7 @@ namespace Sushi.Example
         public Product WasabiRoot { get; private set; }
         public Container WasabiContainer { get; private set; }
         public PaintData WasabiPaintData { get; private set; }
+        public SushiMixingSpoon MixingSpoon { get; private set; }
 
         partial void BuildWasabiGrater()
         {
@@ -65,6 +66,7 @@ namespace Sushi.Example
             WasabiRoot = Add<Product>("WasabiRootBox", new Vector3(3f, 0f, -3f));
             Wire(WasabiRoot, "id", 6026);
             WasabiContainer = Add<Container>("WasabiBowl", new Vector3(5f, 0f, -3f));
+            MixingSpoon = Add<SushiMixingSpoon>("MixingSpoon", new Vector3(6f, 0f, -3f));
         }
     }
 }

@@ -28,9 +28,9 @@ namespace Sushi.Example
 
         /// <summary>
         /// Builds the scene inactive, wires it as scene loading would, then wakes the bootstrap
-        /// and the kitchen; Start runs on the first frame.
+        /// and the kitchen; Start runs on the first frame. With a save file the kitchen loads it.
         /// </summary>
-        public static Kitchen Build(string dataFolder = null)
+        public static Kitchen Build(string dataFolder = null, string saveFile = null)
         {
             EngineHost.SetLayerName(INGREDIENT_AREA_LAYER, "IngredientArea");
             var kitchen = new Kitchen();
@@ -40,6 +40,11 @@ namespace Sushi.Example
             if (dataFolder != null)
             {
                 EngineHost.SetField(kitchen.Bootstrap, "dataFolder", dataFolder);
+            }
+
+            if (saveFile != null)
+            {
+                EngineHost.SetField(kitchen.Bootstrap, "saveFile", saveFile);
             }
 
             kitchen.Root = new GameObject("Kitchen");

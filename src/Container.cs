@@ -2,7 +2,7 @@
  * A container the player can carry, holding product parts attached through its ContainsTrigger.
  * A click raises Clicked, then either puts the held part into it, lets a held movable act on it
  * through the context strategies, or, with an empty hand, picks it up. Plates and the tempura
- * container are kinds of it.
+ * container are kinds of it. It saves itself as a movable, so that a load puts it back.
  */
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using UnityEngine;
 
 namespace Sushi
 {
-    public class Container : Clickable, IMovable
+    public class Container : Clickable, IMovable, ISaveable
     {
         public static event Action<Container> Clicked;
 
@@ -25,13 +25,22 @@ namespace Sushi
         public List<ProductPart> Parts => containsTrigger.Parts;
         public PhysicsController PhysicsController => GetComponent<PhysicsController>();
         public int AssetId => id;
+        public bool SaveInDefaultSave => false;
+        /// <summary>
+        /// Above the machines' 0, so that a load puts containers back before a machine resumes.
+        /// </summary>
+        public int SavePriority => 1;
+
+        public ISavePack SaveYourself() => new ContainerSave().Set(this);
 
         /// <summary>
         /// A container made at run time gets its inside, its spawn point and its context data here.
+        /// Every container registers to be saved.
         /// </summary>
         public override void Awake()
         {
             base.Awake();
+            Game.SaveLoadManager.RegisterToSave(this);
             if (containsTrigger == null)
             {
                 containsTrigger = gameObject.AddComponent<ContainsTrigger>();

@@ -1,10 +1,15 @@
 /*
  * A tool the player can carry. A click with an empty hand picks it up, and one with a held movable
- * lets that act on it through the context strategies; every frame it may show its hints. It saves itself as a movable: where it stands and what it is, so that a load puts it back.
+ * lets that act on it through the context strategies; every frame it may show its hints. It saves
+ * itself as a movable: where it stands and what it is, so that a load puts it back, with a painted
+ * surface on it as binary data. Containers save themselves as movables too.
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using ProductsTransformation;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Sushi
 {
@@ -44,7 +49,8 @@ namespace Sushi
     }
 
     /// <summary>
-    /// The saved state of a movable: its type, asset id and place.
+    /// The saved state of a movable: its type, asset id and place, and the spawn point that held it
+    /// (its path in the scene, empty when none did).
     /// </summary>
     [Serializable]
     public class MovableSave : ISavePack
@@ -53,6 +59,9 @@ namespace Sushi
         public int assetId;
         public Vector3 position;
         public Quaternion rotation;
+        public string spawnPoint;
+
+        protected virtual ObjectType Kind => ObjectType.Product;
 
         public virtual MovableSave Set(IMovable movable)
         {
@@ -60,12 +69,29 @@ namespace Sushi
             assetId = movable.AssetId;
             position = movable.transform.position;
             rotation = movable.transform.rotation;
+            spawnPoint = SpawnPoint.FindHolding(movable) is { } holder ? PathOf(holder.transform) : string.Empty;
             return this;
         }
 
+        /// <summary>
+        /// Puts the movable back where it was: the scene's own one of its type and asset id that
+        /// this load has not put back yet, else a new one made from its asset id. One saved on a
+        /// spawn point is registered there again.
+        /// </summary>
         public virtual IMovable AfterLoadMovable()
         {
-            throw new NotImplementedException("Loading movables is issue 16.");
+            IMovable movable = Object.FindObjectsOfType<Clickable>().OfType<IMovable>()
+                .FirstOrDefault(x => x.GetType().FullName == typeName && x.AssetId == assetId && !Game.SaveLoadManager.PutBack.Contains(x));
+            if (movable == null)
+            {
+                ProductTransformator.TryCreateObject(Kind, assetId, position, rotation, x => movable = (IMovable) x);
+            }
+
+            Game.SaveLoadManager.PutBack.Add(movable);
+            Player.Detach(movable);
+            movable.transform.SetPositionAndRotation(position, rotation);
+            Object.FindObjectsOfType<SpawnPoint>().FirstOrDefault(x => PathOf(x.transform) == spawnPoint)?.RegisterMovable(movable, false, false, false, true);
+            return movable;
         }
 
         public void AfterLoad() => AfterLoadMovable();
@@ -74,20 +100,72 @@ namespace Sushi
         {
         }
 
-        public bool BinaryData(out int id, out byte[] data)
+        public virtual bool BinaryData(out int id, out byte[] data)
         {
             id = int.MinValue;
             data = null;
             return false;
         }
 
-        public void DeserializeBinary(Dictionary<int, byte[]> data)
+        public virtual void DeserializeBinary(Dictionary<int, byte[]> data)
         {
         }
+
+        private static string PathOf(Transform transform) => transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
     }
 
+    /// <summary>
+    /// A tool's save: a painted surface on it goes with it as a binary payload under the paint's id.
+    /// </summary>
     [Serializable]
     public class ToolSave : MovableSave
     {
+        public int paintId = int.MinValue;
+        [NonSerialized] private byte[] paint;
+
+        protected override ObjectType Kind => ObjectType.Tool;
+
+        public override MovableSave Set(IMovable movable)
+        {
+            if (movable.gameObject.GetComponentInChildren<PaintData>() is { } paintData)
+            {
+                paintId = paintData.Id;
+                paint = paintData.StainsData;
+            }
+
+            return base.Set(movable);
+        }
+
+        public override IMovable AfterLoadMovable()
+        {
+            IMovable tool = base.AfterLoadMovable();
+            if (paint != null)
+            {
+                tool.gameObject.GetComponentInChildren<PaintData>().LoadStains(paint);
+            }
+
+            return tool;
+        }
+
+        public override bool BinaryData(out int id, out byte[] data)
+        {
+            id = paintId;
+            data = paint;
+            return paint != null;
+        }
+
+        public override void DeserializeBinary(Dictionary<int, byte[]> data)
+        {
+            data.TryGetValue(paintId, out paint);
+        }
+    }
+
+    /// <summary>
+    /// A container's save: one that the scene lacks is made again from its asset id.
+    /// </summary>
+    [Serializable]
+    public class ContainerSave : MovableSave
+    {
+        protected override ObjectType Kind => ObjectType.Container;
     }
 }

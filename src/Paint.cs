@@ -3,8 +3,10 @@
  * the painted object's stain mask texture as a filled disc at the hit point, and counted; a stamp
  * with the brush's rotation marks the stain normal (flow) map the same way, its colour giving the
  * direction. The hit point maps onto the texture through the paint collider's bounds seen from above.
+ * A save keeps both maps' raw pixels.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Sushi
@@ -80,6 +82,19 @@ namespace Sushi
             stainNormalMap.SetPixels(new Color[textureSize * textureSize]);
             StampCount = 0;
             return true;
+        }
+
+        /// <summary>
+        /// Both stain maps' raw pixels, the mask's then the normal map's, as a save keeps them.
+        /// </summary>
+        public byte[] StainsData => stainMask.GetRawTextureData().Concat(stainNormalMap.GetRawTextureData()).ToArray();
+
+        public void LoadStains(byte[] data)
+        {
+            stainMask.LoadRawTextureData(data[..(data.Length / 2)]);
+            stainNormalMap.LoadRawTextureData(data[(data.Length / 2)..]);
+            stainMask.Apply();
+            stainNormalMap.Apply();
         }
 
         public void Stamp(PaintInfoData paintInfo, Color color, bool stainMaskStamp)

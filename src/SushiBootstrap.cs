@@ -3,7 +3,8 @@
  * creates the services behind Game, the game manager, the player's cash and the phone with its
  * apps, and initializes the sushi game. Start, once the kitchen scene around it has woken, begins
  * the game: the customers controllers get their configuration and provider, and a new game
- * applies the player's tutorial choice. Every frame advances the sushi game; the end takes the
+ * applies the player's tutorial choice, while a kitchen started from a save file loads it once
+ * the kitchen has started. Every frame advances the sushi game; the end takes the
  * tutorial triggers off the events they listen to.
  */
 using System;
@@ -21,6 +22,10 @@ namespace Sushi
         public const string TUTORIAL_SELECTION_PREF = "SushiTutorialSelection";
 
         [SerializeField] private string dataFolder;
+        /// <summary>
+        /// The save file that a kitchen started from a save loads; empty for a new game.
+        /// </summary>
+        [SerializeField] private string saveFile;
         [SerializeField] private float startingCash = 1000f;
         [SerializeField] private SushiCustomersProvider customersProvider;
 
@@ -58,8 +63,19 @@ namespace Sushi
                 controller.Init(Game.Configurations.Sushi.Customers, customersProvider);
             }
 
-            Game.CurrentSushiGameService.Tutorial.PrepareTutorialsNewGame(PlayerPrefs.GetInt(TUTORIAL_SELECTION_PREF, 1) > 0);
-            GameManager.DuringGame = true;
+            if (string.IsNullOrEmpty(saveFile))
+            {
+                Game.CurrentSushiGameService.Tutorial.PrepareTutorialsNewGame(PlayerPrefs.GetInt(TUTORIAL_SELECTION_PREF, 1) > 0);
+                GameManager.DuringGame = true;
+                return;
+            }
+
+            // The save is applied once the whole kitchen has started, as a loaded scene's is.
+            Game.Coroutines.StartWaitForNextFrame(() =>
+            {
+                Game.SaveLoadManager.Load(saveFile);
+                GameManager.DuringGame = true;
+            });
         }
 
         private void Update()

@@ -84,6 +84,9 @@ namespace UnityEngine
 		public Color[] GetPixels() => (Color[])Pixels.Clone();
 		public void SetPixels(Color[] colors) => Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
 		public void Apply() { }
+		// the pixels' raw bytes (four floats each here), and back
+		public byte[] GetRawTextureData() => System.Runtime.InteropServices.MemoryMarshal.AsBytes(Pixels.AsSpan()).ToArray();
+		public void LoadRawTextureData(byte[] data) => System.Runtime.InteropServices.MemoryMarshal.Cast<byte, Color>(data).CopyTo(Pixels);
 	}
 
 	public enum RenderTextureFormat { ARGB32 = 0, ARGBHalf = 2, Default = 7, RFloat = 14, R8 = 16 }

@@ -1,0 +1,138 @@
+/*
+ * Saving the running kitchen and loading it into a fresh one: the slicing machine's cut, the
+ * grated wasabi and its painted visuals, the tools' places and the tutorial state come back; and
+ * an old save of a grater with grated wasabi gives a full grating's blobs.
+ */
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Baking.GUI.PhoneUI;
+using Initialization;
+using Sushi.Example;
+using UnityEngine;
+using Xunit;
+
+namespace Sushi.Tests
+{
+    public class SaveLoadTests : KitchenTest
+    {
+        private static readonly string SavePath = Path.Combine(Path.GetTempPath(), "sushi-save-test.json");
+
+        [Fact]
+        public void AKitchenSavedMidCutWithWasabiLeftLoadsIntoAFreshKitchenAndGoesOn()
+        {
+            Kitchen kitchen = StartKitchen(tutorials: true);
+            Use(kitchen, kitchen.SalmonProduct);
+            Use(kitchen, kitchen.CuttingMachine);
+            kitchen.StepSeconds(1.2f);
+            Use(kitchen, kitchen.PlateStack);
+            Use(kitchen, kitchen.CuttingMachine);
+            Use(kitchen, kitchen.CuttingStartButton);
+            kitchen.StepSeconds(1f);
+
+            Use(kitchen, kitchen.WasabiRoot);
+            Use(kitchen, kitchen.WasabiGrater);
+            for (int i = 0; i < 16; i++)
+            {
+                Kitchen.Device.SetAxis("MinigameAxis1", i % 2 == 0 ? 0.13f : -0.13f);
+                kitchen.Step();
+            }
+
+            Kitchen.Device.SetAxis("MinigameAxis1", 0f);
+            Use(kitchen, kitchen.WasabiContainer);
+            Use(kitchen, kitchen.WasabiGrater);
+            Assert.Equal(2, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
+            kitchen.WasabiGrater.transform.position = new Vector3(4.5f, 0f, -3.6f);
+            kitchen.MixingSpoon.transform.SetPositionAndRotation(new Vector3(6.5f, 0f, -3.5f), Quaternion.Euler(0f, 90f, 0f));
+
+            bool[] unlocked = Unlocked();
+            Color[] mask = Mask(kitchen), result = Result(kitchen);
+            float remaining = kitchen.CuttingMachine.WorkingRemainingTime;
+            Assert.Contains(true, unlocked);
+            Assert.Contains(false, unlocked);
+            Assert.Contains(mask, x => x.a > 0f);
+            Game.SaveLoadManager.Save(SavePath);
+
+            EngineHost.Reset();
+            bool applied = false;
+            CookingSave.SaveApplied += () => applied = true;
+            kitchen = Kitchen.Build(saveFile: SavePath);
+            kitchen.Step(2);
+            Assert.True(applied);
+
+            SushiCuttingMachine machine = kitchen.CuttingMachine;
+            Assert.True(machine.IsRunning);
+            Assert.InRange(machine.WorkingRemainingTime, remaining - 0.05f, remaining);
+            Container plate = machine.AttachedContainer;
+            Assert.Equal(6612, plate.AssetId);
+            Assert.NotSame(kitchen.Plate, plate);
+            Assert.False(plate.PhysicsController.MoveRigidbody.detectCollisions);
+            kitchen.StepSeconds(remaining);
+            Assert.False(machine.IsRunning);
+            Assert.Equal(12, plate.Parts.Count(x => x.ID == 6041));
+
+            Assert.Equal(2, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
+            Assert.Equal(mask, Mask(kitchen));
+            Assert.Equal(result, Result(kitchen));
+            Assert.Equal(new Vector3(4.5f, 0f, -3.6f), kitchen.WasabiGrater.transform.position);
+            Assert.Equal(new Vector3(6.5f, 0f, -3.5f), kitchen.MixingSpoon.transform.position);
+            Assert.Equal(Quaternion.Euler(0f, 90f, 0f), kitchen.MixingSpoon.transform.rotation);
+
+            // The tutorials left locked still play; the ones seen do not.
+            Assert.Equal(unlocked, Unlocked());
+            Assert.False(Game.CurrentSushiGameService.Tutorial.IsUnlocked(3));
+            kitchen.Click(kitchen.RiceCooker);
+            Assert.True(PhoneController.Me.Active);
+            PhoneController.Me.HideWindow();
+            kitchen.Click(kitchen.WasabiRoot);
+            Assert.False(PhoneController.Me.Active);
+        }
+
+        [Fact]
+        public void AnOldSaveOfAGraterWithGratedWasabiAndNoCountGivesAFullGratingsBlobs()
+        {
+            StartKitchen();
+            Game.SaveLoadManager.Save(SavePath);
+            string save = File.ReadAllText(SavePath);
+            string old = Regex.Replace(save, @"(containsGratedWasabi[^,}]*?)false", "${1}true");
+            Assert.NotEqual(save, old);
+            File.WriteAllText(SavePath, old);
+
+            EngineHost.Reset();
+            Kitchen kitchen = Kitchen.Build(saveFile: SavePath);
+            kitchen.Step(2);
+            Assert.Equal(3, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
+            Assert.True(kitchen.WasabiGrater.CanCollectWasabi());
+        }
+
+        /// <summary>
+        /// A click as a player's, closing the tutorial video that a first use opens.
+        /// </summary>
+        private static void Use(Kitchen kitchen, Component target)
+        {
+            kitchen.Click(target);
+            if (PhoneController.Me.Active)
+            {
+                PhoneController.Me.HideWindow();
+            }
+        }
+
+        private static bool[] Unlocked()
+        {
+            return Enumerable.Range(1, 21).Select(Game.CurrentSushiGameService.Tutorial.IsUnlocked).ToArray();
+        }
+
+        private static Color[] Mask(Kitchen kitchen)
+        {
+            return ((Texture2D) kitchen.WasabiPaintData.GetComponent<Renderer>().material.GetTexture("_StainMaskMap")).GetPixels();
+        }
+
+        private static Color[] Result(Kitchen kitchen)
+        {
+            var visuals = kitchen.WasabiGrater.GetComponentInChildren<WasabiGraterVisuals>();
+            var texture = (RenderTexture) EngineHost.GetField<GameObject>(visuals, "resultMeshObject")
+                .GetComponent<Renderer>().material.GetTexture("_HeightBlendMap");
+            return Enumerable.Range(0, texture.width * texture.height).Select(i => texture.GetPixel(i % texture.width, i / texture.width)).ToArray();
+        }
+    }
+}
