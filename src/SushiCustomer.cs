@@ -43,7 +43,6 @@ namespace Sushi
         [SerializeField] private SushiCustomerClickable sushiCustomerClickable;
 
         private ICustomerBehaviour behaviour;
-        private Action<SushiCustomer> onReachedFinalDestination;
         private Vector3? moveTarget;
         private float stoppingDistance;
         private Action onArrived;
@@ -53,13 +52,18 @@ namespace Sushi
         public SushiCustomerClickable SushiCustomerClickable => sushiCustomerClickable;
         public AnimationState CurrentAnimationState => behaviour?.GetAnimationState() ?? AnimationState.Invalid;
 
+        /// <summary>
+        /// The straight walk has no arrival of its own: a behaviour's walk ends at the final
+        /// destination and its completion callback is that arrival, on which the controller disposes
+        /// of the guest. So reachedFinalDestination is never called, which keeps a guest from being
+        /// disposed of twice.
+        /// </summary>
         public void Init(Vector3 position, Quaternion rotation, Transform parent, float speed, ICustomerBehaviour customerBehaviour,
             Action<SushiCustomer> reachedFinalDestination)
         {
             transform.SetParent(parent, true);
             transform.SetPositionAndRotation(position, rotation);
             MovementSpeed = speed;
-            onReachedFinalDestination = reachedFinalDestination;
             gameObject.SetActive(true);
             behaviour = customerBehaviour;
             behaviour.Init(this);
@@ -96,12 +100,6 @@ namespace Sushi
         /// Sitting lasts while the behaviour shows a seated state.
         /// </summary>
         public bool IsInSittingAnimation() => CurrentAnimationState == AnimationState.SittingIdle;
-
-        /// <summary>
-        /// Reaching the final destination is the behaviour's own arrival callback; this one is for
-        /// the controller when a behaviour has none.
-        /// </summary>
-        public void ReachFinalDestination() => onReachedFinalDestination?.Invoke(this);
 
         private void Update()
         {

@@ -1,9 +1,10 @@
 /*
  * Customer settings: the watchdog that ends a guest's last walk, the hint loc keys of accepting and
- * declining an order, how long a guest reacts to its dish, and the random ranges of passers-by's
- * spawn interval and walking speed.
+ * declining an order, how long a guest reacts to its dish, the order sets special guests order from,
+ * and the random ranges of passers-by's spawn interval and walking speed.
  */
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Sushi.Configuration
@@ -17,6 +18,7 @@ namespace Sushi.Configuration
         [SerializeField] private float reactToOrderTime;
         [SerializeField] private float specialCustomerMovementSpeed;
         [SerializeField] private float orderDuration;
+        [SerializeField] private List<SushiOrderSet> orderSets = new List<SushiOrderSet>();
         [SerializeField] private Vector2 environmentCustomerSpawnInterval;
         [SerializeField] private Vector2 environmentCustomerMovementSpeed;
 
@@ -26,6 +28,7 @@ namespace Sushi.Configuration
         public float ReactToOrderTime => reactToOrderTime;
         public float SpecialCustomerMovementSpeed => specialCustomerMovementSpeed;
         public float OrderDuration => orderDuration;
+        public IReadOnlyList<SushiOrderSet> OrderSets => orderSets;
 
         public float GetRandomEnvironmentCustomerSpawnInterval()
         {
