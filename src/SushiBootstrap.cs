@@ -2,9 +2,9 @@
  * The program's start. Awake loads the configuration and product data from the Data folder,
  * creates the services behind Game, the game manager, the player's cash and the phone with its
  * apps, and initializes the sushi game. Start, once the kitchen scene around it has woken, begins
- * the game: the customers controllers get their configuration and provider, and a new game
- * applies the player's tutorial choice, while a kitchen started from a save file loads it once
- * the kitchen has started. Every frame advances the sushi game; the end takes the
+ * the game: the customers controllers get their configuration and provider and join the save,
+ * and a new game applies the player's tutorial choice, while a kitchen started from a save file
+ * loads it once the kitchen has started. Every frame advances the sushi game; the end takes the
  * tutorial triggers off the events they listen to.
  */
 using System;
@@ -63,6 +63,7 @@ namespace Sushi
                 controller.Init(Game.Configurations.Sushi.Customers, customersProvider);
             }
 
+            Game.SaveLoadManager.RegisterToSaveAsUnique(new SushiCustomersSave());
             if (string.IsNullOrEmpty(saveFile))
             {
                 Game.CurrentSushiGameService.Tutorial.PrepareTutorialsNewGame(PlayerPrefs.GetInt(TUTORIAL_SELECTION_PREF, 1) > 0);

@@ -1,7 +1,7 @@
 /*
  * Saving the running kitchen and loading it into a fresh one: the slicing machine's cut, the
- * grated wasabi and its painted visuals, the tools' places and the tutorial state come back; and
- * an old save of a grater with grated wasabi gives a full grating's blobs.
+ * grated wasabi and its painted visuals, the tools' places, the tutorial state and the guests come
+ * back; and an old save of a grater with grated wasabi gives a full grating's blobs.
  */
 using System.IO;
 using System.Linq;
@@ -21,7 +21,17 @@ namespace Sushi.Tests
         [Fact]
         public void AKitchenSavedMidCutWithWasabiLeftLoadsIntoAFreshKitchenAndGoesOn()
         {
+            UnityEngine.Random.InitState(9);
             Kitchen kitchen = StartKitchen(tutorials: true);
+            Use(kitchen, kitchen.Clock);
+            Use(kitchen, kitchen.Clock);
+            for (int i = 0; i < 3600 && Guests(kitchen.EnvironmentCustomers).Length == 0; i++)
+            {
+                kitchen.Step();
+            }
+
+            string[][] guests = { Guests(kitchen.SpecialCustomers), Guests(kitchen.EnvironmentCustomers) };
+            Assert.All(guests, Assert.NotEmpty);
             Use(kitchen, kitchen.SalmonProduct);
             Use(kitchen, kitchen.CuttingMachine);
             kitchen.StepSeconds(1.2f);
@@ -59,6 +69,7 @@ namespace Sushi.Tests
             kitchen = Kitchen.Build(saveFile: SavePath);
             kitchen.Step(2);
             Assert.True(applied);
+            Assert.Equal(guests, new[] { Guests(kitchen.SpecialCustomers), Guests(kitchen.EnvironmentCustomers) });
 
             SushiCuttingMachine machine = kitchen.CuttingMachine;
             Assert.True(machine.IsRunning);
@@ -115,6 +126,11 @@ namespace Sushi.Tests
             {
                 PhoneController.Me.HideWindow();
             }
+        }
+
+        private static string[] Guests(SushiCustomersController controller)
+        {
+            return EngineHost.GetField<string[]>(controller.Save(), "prefabIds");
         }
 
         private static bool[] Unlocked()
