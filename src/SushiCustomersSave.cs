@@ -1,6 +1,6 @@
 /*
  * The customers controllers' part of the save: each controller's save data, with its type, under
- * the controller's unique id. The start registers it as a unique saveable; a load hands every
+ * the controller's unique id, and the orders its guests hold. The start registers it as a unique saveable; a load hands every
  * controller in the scene the data saved under its id.
  */
 using System;
@@ -17,7 +17,7 @@ namespace Sushi
 
         public ISavePack SaveYourself()
         {
-            var pack = new SushiCustomersSavePack();
+            var pack = new SushiCustomersSavePack { orders = Game.CurrentSushiGameService.Orders.Save() };
             foreach (SushiCustomersController controller in Object.FindObjectsOfType<SushiCustomersController>())
             {
                 ISushiCustomersControllerSaveData data = controller.Save();
@@ -37,9 +37,11 @@ namespace Sushi
     public class SushiCustomersSavePack : ISavePack
     {
         public List<ControllerSave> controllers = new List<ControllerSave>();
+        public List<OrderSave> orders = new List<OrderSave>();
 
         public void AfterLoad()
         {
+            Game.CurrentSushiGameService.Orders.Load(orders);
             foreach (SushiCustomersController controller in Object.FindObjectsOfType<SushiCustomersController>())
             {
                 if (controllers.Find(x => x.uniqueId == controller.UniqueId) is { } save)

@@ -1,10 +1,12 @@
 /*
  * Special customers' orders. An order is created for a set of dishes, becomes Pending when its
  * guest arrives, and is accepted (Active), declined or, while the day's time limit is on, expires
- * once it has been active for its duration. Serving it marks it Served.
+ * once it has been active for its duration. Serving it marks it Served. The customers' part of the
+ * save keeps the orders, so that a loaded guest finds its own.
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Sushi
@@ -32,6 +34,16 @@ namespace Sushi
         public string LocalizationId => localizationId;
         public Sprite SmallIcon => smallIcon;
         public IReadOnlyList<int> RecipeIds => recipeIds;
+    }
+
+    [Serializable]
+    public class OrderSave
+    {
+        public int uniqueId;
+        public int setIndex;
+        public float duration;
+        public SushiOrderState state;
+        public float activeTime;
     }
 
     public class SushiOrderData
@@ -83,6 +95,29 @@ namespace Sushi
         }
 
         public void RemoveOrder(int id) => orders.Remove(id);
+
+        /// <summary>
+        /// The orders as the save keeps them, their sets by index in the customers configuration.
+        /// </summary>
+        public List<OrderSave> Save()
+        {
+            var sets = Game.Configurations.Sushi.Customers.OrderSets;
+            return orders.Values.Select(x => new OrderSave
+            {
+                uniqueId = x.UniqueId, setIndex = sets.ToList().IndexOf(x.Set), duration = x.Duration, state = x.State, activeTime = x.ActiveTime,
+            }).ToList();
+        }
+
+        public void Load(List<OrderSave> saves)
+        {
+            var sets = Game.Configurations.Sushi.Customers.OrderSets;
+            orders.Clear();
+            foreach (var save in saves)
+            {
+                orders[save.uniqueId] = new SushiOrderData(save.uniqueId, sets[save.setIndex], save.duration) { State = save.state, ActiveTime = save.activeTime };
+                nextId = Math.Max(nextId, save.uniqueId + 1);
+            }
+        }
 
         public void SetState(int id, SushiOrderState state)
         {

@@ -32,6 +32,7 @@ namespace Sushi.Tests
 
             string[][] guests = { Guests(kitchen.SpecialCustomers), Guests(kitchen.EnvironmentCustomers) };
             Assert.All(guests, Assert.NotEmpty);
+            SushiOrderState[] orders = Orders(kitchen.SpecialCustomers);
             Use(kitchen, kitchen.SalmonProduct);
             Use(kitchen, kitchen.CuttingMachine);
             kitchen.StepSeconds(1.2f);
@@ -70,6 +71,8 @@ namespace Sushi.Tests
             kitchen.Step(2);
             Assert.True(applied);
             Assert.Equal(guests, new[] { Guests(kitchen.SpecialCustomers), Guests(kitchen.EnvironmentCustomers) });
+            Assert.Equal(orders, Orders(kitchen.SpecialCustomers));
+            Assert.DoesNotContain(SushiOrderState.Created, orders);
 
             SushiCuttingMachine machine = kitchen.CuttingMachine;
             Assert.True(machine.IsRunning);
@@ -131,6 +134,11 @@ namespace Sushi.Tests
         private static string[] Guests(SushiCustomersController controller)
         {
             return EngineHost.GetField<string[]>(controller.Save(), "prefabIds");
+        }
+
+        private static SushiOrderState[] Orders(SushiCustomersController controller)
+        {
+            return EngineHost.GetField<SpecialCustomerBehaviourData[]>(controller.Save(), "behavioursData").Select(x => x.GetOrderState()).ToArray();
         }
 
         private static bool[] Unlocked()
