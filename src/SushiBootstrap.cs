@@ -9,7 +9,6 @@
  */
 using System;
 using System.IO;
-using Baking.GUI.PhoneUI;
 using ObjectContainers;
 using Sushi.Configuration;
 using Sushi.GUI.Phone;
@@ -29,8 +28,6 @@ namespace Sushi
         [SerializeField] private float startingCash = 1000f;
         [SerializeField] private SushiCustomersProvider customersProvider;
 
-        public PhoneController Phone { get; private set; }
-
         private void Awake()
         {
             string folder = string.IsNullOrEmpty(dataFolder) ? Path.Combine(AppContext.BaseDirectory, "Data") : dataFolder;
@@ -46,7 +43,7 @@ namespace Sushi
             gameObject.AddComponent<GameManager>();
             gameObject.AddComponent<ProductsManager>().Init(productsData.groups);
             gameObject.AddComponent<PlayerStats>().ChangeCash(startingCash, PlayerStats.CashType.DUMMY);
-            Phone = PhonePrefab.Create();
+            PhonePrefab.Create();
 
             var service = new SushiGameService();
             Game.CurrentSushiGameService = service;

@@ -64,7 +64,7 @@ namespace Sushi.Tests
             kitchen.Player.Take(cut);
             kitchen.Click(machine);
             kitchen.StepSeconds(1.2f);
-            Assert.True(kitchen.Player.ActiveMovable == cut && machine.IsEmpty);
+            Assert.True(ReferenceEquals(kitchen.Player.ActiveMovable, cut) && machine.IsEmpty);
             kitchen.Player.Release();
 
             Feed(kitchen);
