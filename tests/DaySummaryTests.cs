@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Baking.GUI.PhoneUI;
 using CS.GUI;
 using Sushi.DishEvaluation;
 using Sushi.Example;
@@ -39,12 +40,12 @@ namespace Sushi.Tests
             Assert.True(SushiDishServeMethods.TryServeOrderDish(orderId, special, out _));
             kitchen.Click(kitchen.Clock);
             kitchen.Click(kitchen.Clock);
-            kitchen.Bootstrap.Phone.ForceShowPhone();
+            PhoneController.Me.ForceShowPhone();
             kitchen.StepSeconds(60.5f);
 
             var view = kitchen.DaySummaryView;
             Assert.True(view.gameObject.activeSelf);
-            Assert.False(kitchen.Bootstrap.Phone.Active);
+            Assert.False(PhoneController.Me.Active);
             Assert.Equal("1", Texts(view.GetComponentInChildren<GUISushiDaySummaryCommonInfo>(), "dayLabel"));
             Assert.Equal("6 18 0 24", Texts(view.GetComponentInChildren<GUISushiDaySummaryMoneyInfo>(), MoneyLabels));
             var rows = view.GetComponentsInChildren<GUISushiDaySummaryDishControl>();
