@@ -15,9 +15,8 @@ namespace Sushi.GUI.Phone
     {
         static partial void BuildContactsViews(SushiContactsApp app)
         {
-            GameObject viewObject = Child(app.gameObject, "ContactsView");
-            viewObject.SetActive(false);
-            var view = viewObject.AddComponent<SushiContactsAppView>();
+            var view = View<SushiContactsAppView>(app);
+            GameObject viewObject = view.gameObject;
             GameObject content = Child(viewObject, "Content");
 
             GameObject tileObject = Child(content, "FishermanTile");

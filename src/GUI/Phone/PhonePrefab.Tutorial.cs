@@ -14,9 +14,8 @@ namespace Sushi.GUI.Phone
     {
         static partial void BuildTutorialViews(TutorialApp app)
         {
-            GameObject viewObject = Child(app.gameObject, "TutorialView");
-            viewObject.SetActive(false);
-            var view = viewObject.AddComponent<TutorialAppView>();
+            var view = View<TutorialAppView>(app);
+            GameObject viewObject = view.gameObject;
             EngineHost.SetField(view, "videoPlayer", Child(viewObject, "Video").AddComponent<VideoPlayer>());
             EngineHost.SetField(view, "subtitleLabel", Child(viewObject, "Subtitle").AddComponent<TextMeshProUGUI>());
             EngineHost.SetField(app, "views", new List<MobileAppView> { view });
