@@ -49,30 +49,30 @@ namespace Sushi.Tests
             Assert.Equal("1", Texts(view.GetComponentInChildren<GUISushiDaySummaryCommonInfo>(), "dayLabel"));
             Assert.Equal("6 18 0 24", Texts(view.GetComponentInChildren<GUISushiDaySummaryMoneyInfo>(), MoneyLabels));
             var rows = view.GetComponentsInChildren<GUISushiDaySummaryDishControl>();
-            Assert.Equal(new[] { "DLC_Sushi_set Special customer", "DLC_Sushi_recipe_salmonNigiri Regular customer", "DLC_Sushi_recipe_tunaSashimi Regular customer" },
+            Assert.Equal(new[] { "DLC_Sushi_set Special customer", "Salmon nigiri Regular customer", "Tuna sashimi Regular customer" },
                 rows.Select(x => Texts(x, "nameLabel", "customerTypeLabel")));
 
             // The nigiri with a rice blob: the element list, and the multi list for the selected element.
             rows[1].GetComponent<Button>().Press();
             var info = kitchen.DishView.GetComponentInChildren<GUISushiDishBasicInfo>();
-            Assert.Equal("DLC_Sushi_recipe_salmonNigiri Regular customer +10 XP 12", Texts(info, InfoLabels));
+            Assert.Equal("Salmon nigiri Regular customer +10 XP 12", Texts(info, InfoLabels));
             Assert.Equal("DLC_Sushi_rating_good", Texts(info.GetComponentInChildren<GUISushiDishRatingControl>(), "label"));
             Assert.Equal(new[] { false, true, false }, rows.Select(x => x.IsSelected));
             var elements = kitchen.DishView.GetComponentsInChildren<GUISushiDishElementControl>();
             Assert.Equal(new[] { true, false }, elements.Select(x => x.IsSelected));
-            Assert.Equal("DLC_Sushi_recipe_salmonNigiri", Texts(kitchen.DishView, "selectedElementNameLabel"));
+            Assert.Equal("Salmon nigiri", Texts(kitchen.DishView, "selectedElementNameLabel"));
             string ok = "<sprite=0 color=#00FF00>";
-            Assert.Equal(new[] { $"DLC_Sushi_cookedRice 40 g {ok}Recipe {ok}Quantity {ok}Shape {ok}Placement", $"DLC_Sushi_cookedRice 20 g {ok}Quantity",
-                $"DLC_Sushi_salmonSlice 20 g {ok}Quantity" }, ProductRows(kitchen, "multiElementsProductsList"));
+            Assert.Equal(new[] { $"Cooked rice 40 g {ok}Recipe {ok}Quantity {ok}Shape {ok}Placement", $"Cooked rice 20 g {ok}Quantity",
+                $"Salmon slice 20 g {ok}Quantity" }, ProductRows(kitchen, "multiElementsProductsList"));
             elements[1].GetComponent<ExtendableButton>().Press();
             Assert.Equal(new[] { false, true }, elements.Select(x => x.IsSelected));
             Assert.Equal("Custom set", Texts(kitchen.DishView, "selectedElementNameLabel"));
-            Assert.Equal(new[] { "DLC_Sushi_cookedRice 100 g <sprite=1 color=#FF0000>No recipe" }, ProductRows(kitchen, "multiElementsProductsList"));
+            Assert.Equal(new[] { "Cooked rice 100 g <sprite=1 color=#FF0000>No recipe" }, ProductRows(kitchen, "multiElementsProductsList"));
 
             // The tuna sashimi has one element: no element list, and the single list.
             rows[2].GetComponent<Button>().Press();
             Assert.Empty(kitchen.DishView.GetComponentsInChildren<GUISushiDishElementControl>());
-            Assert.Equal(new[] { $"DLC_Sushi_tunaSlice 15 g {ok}Recipe {ok}Quantity" }, ProductRows(kitchen, "singleElementProductsList"));
+            Assert.Equal(new[] { $"Tuna slice 15 g {ok}Recipe {ok}Quantity" }, ProductRows(kitchen, "singleElementProductsList"));
             Assert.Empty(ProductRows(kitchen, "multiElementsProductsList"));
             rows[0].GetComponent<Button>().Press();
             Assert.Equal("DLC_Sushi_set Special customer +5 XP 6 00:01", Texts(info, InfoLabels));
