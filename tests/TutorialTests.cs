@@ -1,3 +1,4 @@
+using System.Linq;
 using Baking.GUI.PhoneUI;
 using Sushi.DishEvaluation;
 using Sushi.Example;
@@ -5,6 +6,7 @@ using Sushi.GUI.Phone.Tutorial;
 using Sushi.Tutorial;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 
@@ -137,6 +139,25 @@ namespace Sushi.Tests
             Assert.False(Phone.Active);
             Assert.False(Tutorial.IsUnlocked(999));
         }
+
+        [Fact]
+        public void ThePhoneButtonShowsTheWindowWhoseGachaButtonOpensTheAppAndItsTutorial()
+        {
+            StartKitchen(tutorials: true);
+            Press("PhoneButton");
+            Assert.True(Phone.Active);
+            Assert.False(Tutorial.IsUnlocked(19));
+
+            Press("SushiGachaAppButton");
+            Assert.True(Tutorial.IsUnlocked(19));
+            Assert.IsType<TutorialApp>(Phone.CurrentApp);
+            Assert.Equal("sushi_tutorials/GachaApp_video", EngineHost.GetField<VideoPlayer>(Phone.GetView<TutorialAppView>(), "videoPlayer").clip.name);
+
+            Press("PhoneButton");
+            Assert.False(Phone.Active);
+        }
+
+        private static void Press(string button) => Phone.GetComponentsInChildren<Button>(true).Single(x => x.name == button).Press();
 
         private static void Load(string json)
         {

@@ -1,6 +1,7 @@
 /*
  * The phone as its prefab holds it: a hidden window with the sushi apps and their views, wired as
- * the engine wires a prefab's serialized fields when it is instantiated.
+ * the engine wires a prefab's serialized fields when it is instantiated. The kitchen's phone button
+ * shows the window and hides it when it shows; on the window a plain button opens each app.
  */
 using System.Collections.Generic;
 using Baking.GUI.PhoneUI;
@@ -8,6 +9,7 @@ using CS.GUI;
 using Sushi.GUI.Phone.Gacha;
 using Sushi.GUI.Phone.Tutorial;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Sushi.GUI.Phone
 {
@@ -25,6 +27,8 @@ namespace Sushi.GUI.Phone
             var contacts = App<SushiContactsApp>(window);
             var recipes = App<SushiRecipesApp>(window);
             var tutorial = App<TutorialApp>(window);
+            var perks = App<SushiPerksApp>(window);
+            var shop = App<SushiShopApp>(window);
             BuildGachaViews(gacha);
             BuildContactsViews(contacts);
             BuildRecipesViews(recipes);
@@ -36,11 +40,27 @@ namespace Sushi.GUI.Phone
             {
                 gacha,
                 contacts,
-                App<SushiPerksApp>(window),
-                App<SushiShopApp>(window),
+                perks,
+                shop,
                 recipes,
                 tutorial,
             });
+            Widget<Button>(phone, "PhoneButton").onClick.AddListener(() =>
+            {
+                if (phone.Active)
+                {
+                    phone.HideWindow();
+                }
+                else
+                {
+                    phone.ForceShowPhone();
+                }
+            });
+            foreach (var app in new MobileApp[] { tutorial, gacha, contacts, perks, shop })
+            {
+                Widget<Button>(window.transform, app.name + "Button").onClick.AddListener(() => phone.OpenApp(app));
+            }
+
             phoneObject.SetActive(true);
             return phone;
         }
