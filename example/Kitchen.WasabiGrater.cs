@@ -1,7 +1,8 @@
 /*
  * The example's wasabi station: an upright grater with its grating parts (brush, handle with the
  * grated root's visuals, the painted surface and its result), a wasabi root to buy and a container
- * to collect the grated wasabi into, and a mixing spoon beside them.
+ * to collect the grated wasabi into, a mixing spoon beside them, and a free counter spot with a flat
+ * collider where a carried bowl, grater or tool is put down (a click on what lies there hits that).
  */
 using UnityEngine;
 
@@ -14,6 +15,7 @@ namespace Sushi.Example
         public Container WasabiContainer { get; private set; }
         public PaintData WasabiPaintData { get; private set; }
         public SushiMixingSpoon MixingSpoon { get; private set; }
+        public SpawnPoint WasabiCounterSpot { get; private set; }
 
         partial void BuildWasabiGrater()
         {
@@ -67,6 +69,8 @@ namespace Sushi.Example
             Wire(WasabiRoot, "id", 6026);
             WasabiContainer = Add<Container>("WasabiBowl", new Vector3(5f, 0f, -3f));
             MixingSpoon = Add<SushiMixingSpoon>("MixingSpoon", new Vector3(6f, 0f, -3f));
+            WasabiCounterSpot = Add<SpawnPoint>("WasabiCounterSpot", new Vector3(4f, 0f, -4f));
+            WasabiCounterSpot.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.02f, 0.5f);
         }
     }
 }

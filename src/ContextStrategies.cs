@@ -1,8 +1,9 @@
 /*
  * What happens when one kitchen object is used on another: the strategy controller picks the first
  * strategy that fits a source and a destination (each marked by its ContextObjectData) and runs it.
- * A wasabi root used on the grater starts the grating minigame; the grater and a container used on
- * each other collect one blob of grated wasabi into the container.
+ * A wasabi root used on the grater starts the grating minigame, during which the kitchen's own
+ * clicks are off; the grater and a container used on each other collect one blob of grated wasabi
+ * into the container.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -50,7 +51,8 @@ namespace Sushi
 
     /// <summary>
     /// A wasabi root on the upright, empty grater: each frame the minigame axes move the grating
-    /// until its progress is full, which uses up the root; the exit input cancels it.
+    /// until its progress is full, which uses up the root; the exit input cancels it. Meanwhile the
+    /// kitchen's pointer clicks nothing, so no second grating starts.
     /// </summary>
     public class GrateWasabiStrategy : IContextStrategy
     {
@@ -71,6 +73,7 @@ namespace Sushi
         {
             WasabiGraterContextController contextController = grater.ContextController;
             contextController.Begin();
+            Game.KitchenServices.KitchenInput.enabled = false;
             while (contextController.CurrentProgress01 < 1f)
             {
                 yield return null;
@@ -78,6 +81,7 @@ namespace Sushi
                 {
                     grater.OnGratingCancelled();
                     contextController.End();
+                    Game.KitchenServices.KitchenInput.enabled = true;
                     yield break;
                 }
 
@@ -86,6 +90,7 @@ namespace Sushi
 
             grater.OnGratingCompleted();
             contextController.End();
+            Game.KitchenServices.KitchenInput.enabled = true;
             Player.Detach(root);
             Object.Destroy(root.gameObject);
         }

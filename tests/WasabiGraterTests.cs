@@ -1,6 +1,7 @@
 /*
  * Wasabi grating and collecting on the example's grater, played through clicks and the minigame
- * axes: the whole job, the progress and the sound, the cancel, the refusals and the brush's stamps.
+ * axes: the whole job, the progress and the sound, the cancel, the refusals, a click while grating,
+ * the counter spot and the brush's stamps.
  */
 using System.Linq;
 using DarkTonic.MasterAudio;
@@ -105,6 +106,29 @@ namespace Sushi.Tests
             Assert.Equal(1f, kitchen.WasabiGrater.ContextController.CurrentProgress01);
             Assert.Same(secondRoot, Player.Me.ActivePart);
             Assert.Equal(3, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
+        }
+
+        [Fact]
+        public void AClickWhileGratingStartsNoOtherAndTheBowlGoesDownOnTheCounterSpot()
+        {
+            Kitchen kitchen = StartGrating();
+            Move(kitchen, -0.13f);
+            float progress = kitchen.WasabiGrater.ContextController.CurrentProgress01;
+            kitchen.Click(kitchen.WasabiGrater);
+            Assert.Equal(progress, kitchen.WasabiGrater.ContextController.CurrentProgress01);
+            Grate(kitchen);
+            Assert.Equal(3, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
+
+            kitchen.Click(kitchen.WasabiContainer);
+            kitchen.Click(kitchen.WasabiGrater);
+            kitchen.Click(kitchen.WasabiCounterSpot);
+            Assert.Same(kitchen.WasabiContainer, kitchen.WasabiCounterSpot.spawn);
+            kitchen.Click(kitchen.WasabiContainer);
+            Assert.Same(kitchen.WasabiContainer, Player.Me.ActiveMovable);
+            kitchen.Click(kitchen.WasabiCounterSpot);
+            kitchen.Click(kitchen.WasabiRoot);
+            Assert.Equal(6026, Player.Me.ActivePart.ID);
+            Assert.Equal(6027, Assert.Single(kitchen.WasabiContainer.Parts).ID);
         }
 
         [Fact]
