@@ -1,8 +1,9 @@
 /*
  * The example's nigiri stand: the stand with its interaction component, three slots with their
- * holograms, a cooked-rice spawner beside it and a rice blob on it (on the IngredientArea layer,
- * where the virtual cursor looks). Beside it the maki cutting projector and the labels of a cutting
- * summary.
+ * holograms (no collider, so that a click reaches the nigiri on a slot), a cooked-rice spawner
+ * beside it, a rice blob on it (on the IngredientArea layer, where the virtual cursor looks) and a
+ * free rice spot with a flat collider, where bought rice is put down. Beside it the maki cutting
+ * projector and the labels of a cutting summary.
  */
 using System.Collections.Generic;
 using Sushi.GUI;
@@ -16,6 +17,7 @@ namespace Sushi.Example
         public NigiriCreationStand NigiriStand { get; private set; }
         public BlobProductPart RiceBlob { get; private set; }
         public Product RiceSpawner { get; private set; }
+        public NigiriStandRiceSpot RiceSpot { get; private set; }
         public List<SpawnPoint> NigiriSlots { get; } = new List<SpawnPoint>();
         public List<GameObject> NigiriHolograms { get; } = new List<GameObject>();
         public SushiMakiCuttingProjector MakiCuttingProjector { get; private set; }
@@ -32,7 +34,7 @@ namespace Sushi.Example
             for (int i = 0; i < 3; i++)
             {
                 var position = origin + new Vector3(i - 1f, 0f, -1f);
-                NigiriSlots.Add(Add<SpawnPoint>("NigiriSlot" + i, position, NigiriStand.transform));
+                NigiriSlots.Add(Add<SpawnPoint>("NigiriSlot" + i, position, NigiriStand.transform, false));
                 var hologram = new GameObject("NigiriHologram" + i);
                 hologram.transform.SetParent(NigiriStand.transform, false);
                 hologram.transform.position = position;
@@ -45,6 +47,8 @@ namespace Sushi.Example
             RiceBlob = Add<BlobProductPart>("RiceBlob", origin + new Vector3(1f, 0f, 0f), NigiriStand.transform);
             RiceBlob.gameObject.layer = INGREDIENT_AREA_LAYER;
             RiceBlob.stats = new ProductPartStats { productID = 6001, quantity = 40f, quality = 0.8f };
+            RiceSpot = Add<NigiriStandRiceSpot>("RiceSpot", origin + new Vector3(0f, 0f, 1f), NigiriStand.transform);
+            RiceSpot.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.02f, 0.5f);
 
             Wire(NigiriStand, "interactionComponent", interaction);
             Wire(NigiriStand, "slotSpawnPointManager", slots);

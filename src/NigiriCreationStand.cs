@@ -175,6 +175,19 @@ namespace Sushi
         }
     }
 
+    /// <summary>
+    /// A spot on the stand where rice is put down: what lies on it belongs to the stand, on the
+    /// layer where the stand's virtual cursor looks.
+    /// </summary>
+    public class NigiriStandRiceSpot : SpawnPoint
+    {
+        public override void RegisterMovable(IMovable toRegister, bool copy, bool pay, bool playSound = true, bool fromSave = false)
+        {
+            base.RegisterMovable(toRegister, copy, pay, playSound, fromSave);
+            toRegister.gameObject.layer = LayerMask.NameToLayer("IngredientArea");
+        }
+    }
+
     public class Nigiri : SushiProductPart
     {
     }
@@ -235,6 +248,7 @@ namespace Sushi
             var nigiriObject = new GameObject("Nigiri");
             nigiriObject.transform.position = position;
             nigiriObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
+            nigiriObject.AddComponent<PhysicsController>();
             var nigiri = nigiriObject.AddComponent<Nigiri>();
             nigiri.stats = riceStats;
             nigiri.RecipeType = SushiRecipe.Type.Nigiri;
@@ -246,7 +260,8 @@ namespace Sushi
 namespace Sushi.NigiriCreation
 {
     /// <summary>
-    /// The state the creation hands over to, in which the formed nigiri are shaped.
+    /// The state the creation hands over to, in which the formed nigiri are shaped. Plain form: it
+    /// shapes nothing, and the exit input leaves it, so that a click on the stand creates again.
     /// </summary>
     public class NigiriShapingState : LanleTix.FSM.State
     {
@@ -255,6 +270,14 @@ namespace Sushi.NigiriCreation
         public NigiriShapingState(LanleTix.FSM fsm, CreationStateContext context) : base(fsm)
         {
             this.context = context;
+        }
+
+        public override void OnUpdate()
+        {
+            if (Game.Input.RightClick.GetButtonDown(true, "pizza_exit_decorate"))
+            {
+                Exit();
+            }
         }
     }
 }

@@ -1,7 +1,8 @@
 /*
  * Nigiri creation on the example's nigiri stand: a click starts the creation, the create input forms
  * nigiri into the empty slots until the rice runs out, the virtual cursor picks another blob, the
- * exit input leaves an empty stand; and the rules of the product providers.
+ * exit input leaves an empty stand and then shaping, bought rice put on the stand is used; and the
+ * rules of the product providers.
  */
 using System.Collections.Generic;
 using CS.GUI;
@@ -123,6 +124,39 @@ namespace Sushi.Tests
             kitchen.Press("RightClick");
             Assert.IsType<NigiriShapingState>(StandFsm(kitchen).CurrentState);
             Assert.False(kitchen.NigiriHolograms[1].activeSelf);
+        }
+
+        [Fact]
+        public void BoughtRiceOnTheRiceSpotIsPickedAndUsedAndASecondBatchFollowsLeavingShapingAndCarryingANigiriOff()
+        {
+            Kitchen kitchen = StartKitchen();
+            kitchen.Click(kitchen.RiceSpawner);
+            var bought = Assert.IsType<BlobProductPart>(kitchen.Player.ActivePart);
+            kitchen.Click(kitchen.RiceSpot);
+
+            kitchen.Click(kitchen.NigiriStand);
+            Create(kitchen);
+            kitchen.Click(bought);
+            Assert.True(Outlined(bought));
+            Create(kitchen);
+            Assert.Equal(0f, ((Nigiri) kitchen.NigiriSlots[1].spawn).stats.quality);
+            kitchen.Press("RightClick");
+            kitchen.Press("RightClick");
+            Assert.Null(StandFsm(kitchen).CurrentState);
+
+            var carried = (Nigiri) kitchen.NigiriSlots[0].spawn;
+            kitchen.Click(carried);
+            kitchen.Click(kitchen.Plate);
+            Assert.Contains(carried, kitchen.Plate.Parts);
+
+            kitchen.Click(kitchen.NigiriStand);
+            Create(kitchen);
+            Assert.Equal(0.8f, ((Nigiri) kitchen.NigiriSlots[0].spawn).stats.quality);
+            Assert.True(kitchen.RiceBlob == null);
+            Create(kitchen);
+            Assert.Equal(0f, ((Nigiri) kitchen.NigiriSlots[2].spawn).stats.quality);
+            Assert.Equal(60f, bought.stats.quantity);
+            Assert.IsType<NigiriShapingState>(StandFsm(kitchen).CurrentState);
         }
 
         [Fact]
