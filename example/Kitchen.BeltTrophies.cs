@@ -1,6 +1,6 @@
 /*
  * The example's belt trophies: a row on the shelf at the back of the counter, one per mastery
- * belt, each with its collider and mesh, shown as the scene holds them until the player's belt
+ * belt that the progression awards, each with its collider and mesh, shown as the scene holds them until the player's belt
  * decides.
  */
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ namespace Sushi.Example
 
         partial void BuildBeltTrophies()
         {
-            for (var belt = MasteryBelt.White; belt <= MasteryBelt.Black; belt++)
+            foreach (var belt in new[] { MasteryBelt.White, MasteryBelt.Orange, MasteryBelt.Black })
             {
                 var trophy = Add<SushiBeltReward>(belt + "BeltTrophy", new Vector3((int) belt - 4f, 0f, 7f));
                 Wire(trophy, "beltType", belt);

@@ -38,15 +38,16 @@ namespace Sushi.Example
 
         /// <summary>
         /// A slot at x: plate spots with flat colliders, so that a plate on one is what a click
-        /// hits; the flag beside them; the guest's spot in front and the point it faces.
+        /// hits; the flag beside them; the guest's spot in front and the point it faces. Slots and
+        /// spots are numbered, as a scene names copies, since a save finds a spot by its path.
         /// </summary>
         private SushiCheckoutSlot AddCheckoutSlot(float x, bool isRegular)
         {
-            var slot = Add<SushiCheckoutSlot>("CheckoutSlot", new Vector3(x, 0f, -3.8f), CheckoutStand.transform, false);
+            var slot = Add<SushiCheckoutSlot>($"CheckoutSlot ({CheckoutStand.transform.childCount})", new Vector3(x, 0f, -3.8f), CheckoutStand.transform, false);
             var spawnPoints = new List<SushiCheckoutSpawnPoint>();
             foreach (float z in new[] { -3.4f, -4.1f })
             {
-                var spawnPoint = Add<SushiCheckoutSpawnPoint>("PlateSpot", new Vector3(x, 0f, z), slot.transform);
+                var spawnPoint = Add<SushiCheckoutSpawnPoint>($"PlateSpot ({spawnPoints.Count})", new Vector3(x, 0f, z), slot.transform);
                 spawnPoint.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.02f, 0.5f);
                 spawnPoints.Add(spawnPoint);
             }

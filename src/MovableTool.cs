@@ -2,7 +2,7 @@
  * A tool the player can carry. A click with an empty hand picks it up, and one with a held movable
  * lets that act on it through the context strategies; every frame it may show its hints. It saves
  * itself as a movable: where it stands and what it is, so that a load puts it back, with a painted
- * surface on it as binary data. Containers save themselves as movables too.
+ * surface on it as binary data. Containers save themselves as movables too, with their parts.
  */
 using System;
 using System.Collections.Generic;
@@ -161,11 +161,43 @@ namespace Sushi
     }
 
     /// <summary>
-    /// A container's save: one that the scene lacks is made again from its asset id.
+    /// A container's save: one that the scene lacks is made again from its asset id. Its parts go
+    /// with it, each as its stats and its serialized fields (a sushi piece's recipe type and
+    /// ingredients too), and are made again from their product ids into it.
     /// </summary>
     [Serializable]
     public class ContainerSave : MovableSave
     {
+        public List<ProductPartStats> parts = new List<ProductPartStats>();
+        public List<string> partFields = new List<string>();
+
         protected override ObjectType Kind => ObjectType.Container;
+
+        public override MovableSave Set(IMovable movable)
+        {
+            foreach (ProductPart part in ((Container) movable).Parts)
+            {
+                parts.Add(part.stats);
+                partFields.Add(JsonUtility.ToJson(part));
+            }
+
+            return base.Set(movable);
+        }
+
+        public override IMovable AfterLoadMovable()
+        {
+            var container = (Container) base.AfterLoadMovable();
+            for (int i = 0; i < parts.Count; i++)
+            {
+                string fields = partFields[i];
+                ProductTransformator.TryCreateObject(ObjectType.Product, parts[i].productID, container.MainSpawnPoint, part =>
+                {
+                    JsonUtility.FromJsonOverwrite(fields, part);
+                    container.ContainsTrigger.Attach(part.GetComponent<PhysicsController>(), part.GetComponent<MovableBackup>(), null);
+                });
+            }
+
+            return container;
+        }
     }
 }

@@ -19,8 +19,6 @@ namespace Sushi
     {
         private readonly List<ISaveable> saveables = new List<ISaveable>();
 
-        public IReadOnlyList<ISaveable> Saveables => saveables;
-
         /// <summary>
         /// The movables that the running load has put back, so that each is put back once.
         /// </summary>

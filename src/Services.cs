@@ -55,12 +55,27 @@ namespace Sushi
         }
     }
 
+    /// <summary>
+    /// A pack without a binary part need not write the members that only say so.
+    /// </summary>
     public interface ISavePack
     {
         void AfterLoad();
-        void BeforeSave();
-        bool BinaryData(out int id, out byte[] data);
-        void DeserializeBinary(Dictionary<int, byte[]> data);
+
+        void BeforeSave()
+        {
+        }
+
+        bool BinaryData(out int id, out byte[] data)
+        {
+            id = int.MinValue;
+            data = null;
+            return false;
+        }
+
+        void DeserializeBinary(Dictionary<int, byte[]> data)
+        {
+        }
     }
 
     public interface ISaveable
@@ -140,7 +155,8 @@ namespace Sushi
     /// <summary>
     /// Points the player's pointer into the kitchen: each frame a ray from the main camera through
     /// the pointer finds the hovered clickable, which hears OnHover as the pointer enters and leaves
-    /// it, and the left click input clicks it. Nothing is clicked while the phone is open.
+    /// it (the hover window showing what it leaves hides), and the left click input clicks it.
+    /// Nothing is clicked while the phone is open.
     /// </summary>
     public class KitchenInput : MonoBehaviour
     {
@@ -161,6 +177,10 @@ namespace Sushi
                 if (previous != null)
                 {
                     previous.OnHover(false, false);
+                    if (CS.GUI.GUIKitchen.Me != null && CS.GUI.GUIKitchen.Me.hoverWindow.Source == (object) previous)
+                    {
+                        CS.GUI.GUIKitchen.Me.hoverWindow.Hide();
+                    }
                 }
 
                 if (hovered != null)

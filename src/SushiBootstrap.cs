@@ -3,8 +3,9 @@
  * creates the services behind Game, the game manager, the player's cash and the phone with its
  * apps, and initializes the sushi game. Start, once the kitchen scene around it has woken, begins
  * the game: the customers controllers get their configuration and provider and join the save,
- * and a new game applies the player's tutorial choice, while a kitchen started from a save file
- * loads it once the kitchen has started. Every frame advances the sushi game; the end takes the
+ * as do the day and the player, and a new game applies the player's tutorial choice, while a
+ * kitchen started from a save file loads it once the kitchen has started (a missing file is
+ * warned of and a new game starts). Every frame advances the sushi game; the end takes the
  * tutorial triggers off the events they listen to.
  */
 using System;
@@ -61,6 +62,13 @@ namespace Sushi
             }
 
             Game.SaveLoadManager.RegisterToSaveAsUnique(new SushiCustomersSave());
+            Game.SaveLoadManager.RegisterToSaveAsUnique(new SushiDaySave());
+            if (!string.IsNullOrEmpty(saveFile) && !File.Exists(saveFile))
+            {
+                Debug.LogWarning($"The save file {saveFile} does not exist; a new game starts.");
+                saveFile = null;
+            }
+
             if (string.IsNullOrEmpty(saveFile))
             {
                 Game.CurrentSushiGameService.Tutorial.PrepareTutorialsNewGame(PlayerPrefs.GetInt(TUTORIAL_SELECTION_PREF, 1) > 0);

@@ -18,9 +18,9 @@ namespace Sushi
         public event Action<int> GachaPointsChanged;
 
         public bool Initialized { get; private set; }
-        public int CurrentLevel { get; private set; }
-        public int AccumulatedExp { get; private set; }
-        public MasteryBelt AchievedBelt { get; private set; }
+        public int CurrentLevel { get; internal set; }
+        public int AccumulatedExp { get; internal set; }
+        public MasteryBelt AchievedBelt { get; internal set; }
 
         public int GachaPoints
         {

@@ -25,8 +25,8 @@ namespace Sushi
         internal event Action LastPhaseEnded;
 
         public bool Initialized { get; private set; }
-        public SushiDayPhase CurrentPhase { get; private set; }
-        public float CurrentPhaseTime { get; private set; }
+        public SushiDayPhase CurrentPhase { get; internal set; }
+        public float CurrentPhaseTime { get; internal set; }
         public bool TimeLimitEnabled { get; private set; }
         public bool IsDayOver { get; private set; }
 
@@ -112,7 +112,7 @@ namespace Sushi
 
         public event Action DayEnded;
 
-        public int CurrentDay { get; private set; } = 1;
+        public int CurrentDay { get; internal set; } = 1;
 
         public void StartNextDay()
         {

@@ -33,7 +33,7 @@ namespace Sushi.Tests
             kitchen.Click(slot.Flag);
 
             Assert.Equal((1, 0, MasteryBelt.White), (stats.CurrentLevel, stats.AccumulatedExp, stats.AchievedBelt));
-            Assert.Equal(new[] { true, false, false, false, false, false, false }, Shown(kitchen));
+            Assert.Equal(new[] { true, false, false }, Shown(kitchen));
 
             var tiles = OpenContacts();
             Assert.Equal(2, tiles.Count);
@@ -103,10 +103,10 @@ namespace Sushi.Tests
             Assert.Equal((3, 7, 20), (stats.CurrentLevel, stats.AccumulatedExp, stats.GachaPoints));
             Assert.Equal(new[] { MasteryBelt.White, MasteryBelt.Orange }, awarded);
             Assert.True(Game.CurrentSushiGameService.Notifications.HasBadge(BadgeType.Supplier, 2));
-            Assert.Equal(new[] { true, false, true, false, false, false, false }, Shown(kitchen));
+            Assert.Equal(new[] { true, true, false }, Shown(kitchen));
 
             CookingSave.RaiseSaveApplied();
-            Assert.Equal(new[] { true, true, true, false, false, false, false }, Shown(kitchen));
+            Assert.Equal(new[] { true, true, false }, Shown(kitchen));
         }
 
         [Fact]

@@ -1,12 +1,13 @@
 /*
- * The slicing machine in the example kitchen: a run from clicks to slices in the plate, what it
- * takes in, why a start is refused, and how a run is capped and what it leaves.
+ * The slicing machine in the example kitchen: a run from clicks to slices in the plate carried
+ * off, what it takes in, why a start is refused, and how a run is capped and what it leaves.
  */
 using System.Linq;
 using CS.GUI;
 using DarkTonic.MasterAudio;
 using Pizza;
 using Pizza.Sausage;
+using Rewired;
 using ProductsTransformation;
 using Skills;
 using Sushi.Example;
@@ -48,6 +49,18 @@ namespace Sushi.Tests
             Assert.All(plate.Parts, x => Assert.True(x is SushiProductPart && x.ID == 6041 && x.stats.quantity == 20f));
             Assert.Equal("00:00", kitchen.CuttingTimeText.text);
             Assert.Equal(Color.black, button.GetColor("_EmissionColor"));
+
+            // The hover window shows the machine while it is pointed at; the plate of slices is
+            // taken off by a click beside the slices.
+            kitchen.PointAt(machine);
+            kitchen.Step();
+            Assert.Same(machine, GUIKitchen.Me.hoverWindow.Source);
+            ReInput.controllers.Mouse.SetScreenPosition(kitchen.Camera.WorldToScreenPoint(plate.transform.position + Vector3.right * 0.15f));
+            kitchen.Press("LeftClick");
+            Assert.Null(GUIKitchen.Me.hoverWindow.Source);
+            Assert.Same(plate, kitchen.Player.ActiveContainer);
+            Assert.Equal(12, plate.Parts.Count);
+            Assert.Null(machine.AttachedContainer);
         }
 
         [Fact]

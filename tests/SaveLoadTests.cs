@@ -1,7 +1,9 @@
 /*
  * Saving the running kitchen and loading it into a fresh one: the slicing machine's cut, the
- * grated wasabi and its painted visuals, the tools' places, the tutorial state and the guests come
- * back; and an old save of a grater with grated wasabi gives a full grating's blobs.
+ * grated wasabi and its painted visuals, the tools' places and spots, a bowl's contents, the day,
+ * the served dish, the cash and the player's belt, the tutorial state and the guests come back;
+ * an old save of a grater with grated wasabi gives a full grating's blobs; and a missing save
+ * file starts a new game.
  */
 using System.IO;
 using System.Linq;
@@ -23,6 +25,16 @@ namespace Sushi.Tests
         {
             UnityEngine.Random.InitState(9);
             Kitchen kitchen = StartKitchen(tutorials: true);
+            var slots = kitchen.CheckoutStand.RegularCheckoutSlots;
+            Use(kitchen, kitchen.PlateStack);
+            Container served = kitchen.Player.ActiveContainer;
+            Use(kitchen, slots[0].SlotSpawnPoints[0]);
+            Use(kitchen, kitchen.ReadyNigiri);
+            Use(kitchen, served);
+            Use(kitchen, slots[0].Flag);
+            kitchen.StepSeconds(1f);
+            PhoneController.Me.HideWindow();
+            Game.CurrentSushiGameService.PlayerStats.AddExperience(85);
             Use(kitchen, kitchen.Clock);
             Use(kitchen, kitchen.Clock);
             for (int i = 0; i < 3600 && Guests(kitchen.EnvironmentCustomers).Length == 0; i++)
@@ -54,7 +66,12 @@ namespace Sushi.Tests
             Use(kitchen, kitchen.WasabiGrater);
             Assert.Equal(2, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
             kitchen.WasabiGrater.transform.position = new Vector3(4.5f, 0f, -3.6f);
-            kitchen.MixingSpoon.transform.SetPositionAndRotation(new Vector3(6.5f, 0f, -3.5f), Quaternion.Euler(0f, 90f, 0f));
+            Use(kitchen, slots[0].SlotSpawnPoints[1]);
+            Use(kitchen, kitchen.MixingSpoon);
+            Use(kitchen, slots[1].SlotSpawnPoints[1]);
+            var time = Game.CurrentSushiGameService.SushiTime;
+            (SushiDayPhase, float, float, MasteryBelt, int) day = (time.CurrentPhase, time.CurrentPhaseTime, PlayerStats.Me.Cash, MasteryBelt.Orange, 20);
+            Assert.Equal(SushiDayPhase.Regular, day.Item1);
 
             bool[] unlocked = Unlocked();
             Color[] mask = Mask(kitchen), result = Result(kitchen);
@@ -89,8 +106,20 @@ namespace Sushi.Tests
             Assert.Equal(mask, Mask(kitchen));
             Assert.Equal(result, Result(kitchen));
             Assert.Equal(new Vector3(4.5f, 0f, -3.6f), kitchen.WasabiGrater.transform.position);
-            Assert.Equal(new Vector3(6.5f, 0f, -3.5f), kitchen.MixingSpoon.transform.position);
-            Assert.Equal(Quaternion.Euler(0f, 90f, 0f), kitchen.MixingSpoon.transform.rotation);
+            slots = kitchen.CheckoutStand.RegularCheckoutSlots;
+            Assert.Same(kitchen.WasabiContainer, slots[0].SlotSpawnPoints[1].spawn);
+            Assert.Same(kitchen.MixingSpoon, slots[1].SlotSpawnPoints[1].spawn);
+            Assert.Equal(new[] { 6027 }, kitchen.WasabiContainer.Parts.Select(x => x.ID));
+
+            var service = Game.CurrentSushiGameService;
+            var stats = service.PlayerStats;
+            Assert.Equal(day, (service.SushiTime.CurrentPhase, day.Item2, PlayerStats.Me.Cash, stats.AchievedBelt, stats.GachaPoints));
+            Assert.Equal(day.Item2 + remaining, service.SushiTime.CurrentPhaseTime, 0.05);
+            Assert.Equal((1, 3, 5), (service.DayFlow.CurrentDay, stats.CurrentLevel, stats.AccumulatedExp));
+            Assert.Equal(new[] { true, true, false }, kitchen.BeltTrophies.Values.Select(x => x.GetComponent<MeshRenderer>().enabled));
+            Assert.True(service.DishServe.TryFindRegularDishServeResult(service.DataArchive.CurrentDayData.Dishes.RegularDishIds.Single(), out var dish));
+            Assert.Equal("DLC_Sushi_recipe_salmonNigiri", dish.GetDishLocId());
+            Assert.Equal(20f, dish.DishEvaluationData.ElementEvaluationDataCollection[0].DishElement.GetProductMass(6041));
 
             // The tutorials left locked still play; the ones seen do not.
             Assert.Equal(unlocked, Unlocked());
@@ -117,6 +146,17 @@ namespace Sushi.Tests
             kitchen.Step(2);
             Assert.Equal(3, kitchen.WasabiGrater.NumberBlobsLeftToCollect);
             Assert.True(kitchen.WasabiGrater.CanCollectWasabi());
+        }
+
+        [Fact]
+        public void AKitchenStartedFromAMissingSaveFileWarnsAndStartsANewGame()
+        {
+            string warning = null;
+            PlayerPrefs.SetInt(SushiBootstrap.TUTORIAL_SELECTION_PREF, 0);
+            Application.logMessageReceived += (message, _, type) => warning = type == LogType.Warning ? message : warning;
+            Kitchen.Build(saveFile: Path.Combine(Path.GetTempPath(), "no-such-sushi-save.json")).Step();
+            Assert.Contains("no-such-sushi-save.json", warning);
+            Assert.True(GameManager.DuringGame && Game.CurrentSushiGameService.Tutorial.IsUnlocked(1));
         }
 
         /// <summary>

@@ -44,7 +44,8 @@ namespace ProductsTransformation
             createdObject.transform.SetPositionAndRotation(position, rotation);
             createdObject.AddComponent<Rigidbody>();
             createdObject.AddComponent<PhysicsController>();
-            createdObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
+            // A container's collider is wide and flat, so that it can still be clicked around the parts on it.
+            createdObject.AddComponent<BoxCollider>().size = type == ObjectType.Container ? new Vector3(0.4f, 0.05f, 0.4f) : Vector3.one * 0.1f;
             createdObject.AddComponent<MovableBackup>().createdPosition = position;
             createdObject.GetComponent<MovableBackup>().createdRotation = rotation;
             createdObject.AddComponent<ContextObjectData>();
