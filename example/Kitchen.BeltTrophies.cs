@@ -1,7 +1,7 @@
 /*
  * The example's belt trophies: a row on the shelf at the back of the counter, one per mastery
- * belt that the progression awards, each with its collider and mesh, shown as the scene holds them until the player's belt
- * decides.
+ * belt that the progression awards, each with its collider and mesh, shown as the scene holds
+ * them until the player's belt decides.
  */
 using System.Collections.Generic;
 using UnityEngine;

@@ -96,10 +96,6 @@ namespace Sushi
 
         public void AfterLoad() => AfterLoadMovable();
 
-        public void BeforeSave()
-        {
-        }
-
         public virtual bool BinaryData(out int id, out byte[] data)
         {
             id = int.MinValue;
