@@ -33,7 +33,7 @@ namespace Sushi.Tests
 
             ServingTests.PutPlate(regularSlots[1], ServingTests.Piece(6051, 15f));
             Assert.True(SushiDishServeMethods.TryServeRegularDish(regularSlots[1], out _));
-            int orderId = service.Orders.CreateOrder(JsonUtility.FromJson<SushiOrderSet>("{\"localizationId\":\"DLC_Sushi_set\",\"recipeIds\":[2]}"), 60f);
+            int orderId = service.Orders.CreateOrder(Game.Configurations.Sushi.Customers.OrderSets[1], 60f);
             service.Orders.SetState(orderId, SushiOrderState.Active);
             kitchen.Step(30);
             ServingTests.PutPlate(special, ServingTests.Piece(6041, 20f));
@@ -49,14 +49,14 @@ namespace Sushi.Tests
             Assert.Equal("1", Texts(view.GetComponentInChildren<GUISushiDaySummaryCommonInfo>(), "dayLabel"));
             Assert.Equal("6 18 0 24", Texts(view.GetComponentInChildren<GUISushiDaySummaryMoneyInfo>(), MoneyLabels));
             var rows = view.GetComponentsInChildren<GUISushiDaySummaryDishControl>();
-            Assert.Equal(new[] { "DLC_Sushi_set Special customer", "Salmon nigiri Regular customer", "Tuna sashimi Regular customer" },
+            Assert.Equal(new[] { "Sashimi duo Special customer", "Salmon nigiri Regular customer", "Tuna sashimi Regular customer" },
                 rows.Select(x => Texts(x, "nameLabel", "customerTypeLabel")));
 
             // The nigiri with a rice blob: the element list, and the multi list for the selected element.
             rows[1].GetComponent<Button>().Press();
             var info = kitchen.DishView.GetComponentInChildren<GUISushiDishBasicInfo>();
             Assert.Equal("Salmon nigiri Regular customer +10 XP 12", Texts(info, InfoLabels));
-            Assert.Equal("DLC_Sushi_rating_good", Texts(info.GetComponentInChildren<GUISushiDishRatingControl>(), "label"));
+            Assert.Equal("Good", Texts(info.GetComponentInChildren<GUISushiDishRatingControl>(), "label"));
             Assert.Equal(new[] { false, true, false }, rows.Select(x => x.IsSelected));
             var elements = kitchen.DishView.GetComponentsInChildren<GUISushiDishElementControl>();
             Assert.Equal(new[] { true, false }, elements.Select(x => x.IsSelected));
@@ -75,7 +75,7 @@ namespace Sushi.Tests
             Assert.Equal(new[] { $"Tuna slice 15 g {ok}Recipe {ok}Quantity" }, ProductRows(kitchen, "singleElementProductsList"));
             Assert.Empty(ProductRows(kitchen, "multiElementsProductsList"));
             rows[0].GetComponent<Button>().Press();
-            Assert.Equal("DLC_Sushi_set Special customer +5 XP 6 00:01", Texts(info, InfoLabels));
+            Assert.Equal("Sashimi duo Special customer +5 XP 6 00:01", Texts(info, InfoLabels));
 
             Press(kitchen.DaySummary, "finishButton");
             Press(kitchen.FinishPopup, "cancelButton");
