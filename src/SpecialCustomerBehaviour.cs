@@ -147,8 +147,9 @@ namespace Sushi
 		}
 
 		/// <summary>
-		/// Restarts the walk for the two travelling states; the other valid states are picked up by
-		/// UpdateStateMachine on the next frame, and Invalid or unknown values throw.
+		/// Restarts the walk for the two travelling states and the stand-up wait for Leaving; the
+		/// other valid states are picked up by UpdateStateMachine on the next frame, and Invalid or
+		/// unknown values throw.
 		/// </summary>
 		private void HandleStateInitialization()
 		{
@@ -167,7 +168,9 @@ namespace Sushi
 				case SpecialCustomerBehaviourData.State.WaitingForOrder:
 				case SpecialCustomerBehaviourData.State.Done:
 				case SpecialCustomerBehaviourData.State.ReactingToOrder:
+					break;
 				case SpecialCustomerBehaviourData.State.Leaving:
+					TriggerStandingUp();
 					break;
 				default:                                               throw new ArgumentOutOfRangeException();
 			}

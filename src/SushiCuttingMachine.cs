@@ -433,18 +433,18 @@ namespace Sushi
         }
         
         /// <summary>
-        /// Removes whole entries from the end of the list until the removed grams reach the
-        /// requested amount. The last removed entry goes entirely even if only part of it was
-        /// needed. For entries of 100, 150 and 200 g with 250 requested, 200 is removed (sum 200),
-        /// then 150 (sum 350, at least 250), leaving 100.
+        /// Removes whole entries from the start of the list, where SpawnProducts slices first,
+        /// until the removed grams reach the requested amount. The last removed entry goes
+        /// entirely even if only part of it was needed. For entries of 100, 150 and 200 g with 250
+        /// requested, 100 is removed (sum 100), then 150 (sum 250, at least 250), leaving 200.
         /// </summary>
         private void SubtractContents(float quantityToRemove)
         {
             float subtractedQuantity = 0;
             for (int i = productPartStatsCollection.Count - 1; i >= 0; i--)
             {
-                float productPartStatQuantity = productPartStatsCollection[i].quantity;
-                productPartStatsCollection.RemoveAt(i);
+                float productPartStatQuantity = productPartStatsCollection[0].quantity;
+                productPartStatsCollection.RemoveAt(0);
                 subtractedQuantity += productPartStatQuantity;
                 
                 if (subtractedQuantity >= quantityToRemove)

@@ -1,7 +1,8 @@
 /*
- * Opens the restaurant shutters during the Regular day phase and closes them in Preparation and
- * Cleanup, animating and playing a sound on each phase change. A click is first offered to the
- * static Clicked handlers; unless one consumes it, the sushi clock is asked to skip the phase.
+ * Opens the restaurant shutters during the Regular day phase and closes them in Preparation,
+ * Cleanup and Evening, animating and playing a sound on each phase change. A click is first
+ * offered to the static Clicked handlers; unless one consumes it, the sushi clock is asked to skip
+ * the phase.
  */
 using System;
 using DarkTonic.MasterAudio;
@@ -88,6 +89,7 @@ namespace Sushi
                     break;
                 case SushiDayPhase.Preparation:
                 case SushiDayPhase.Cleanup:
+                case SushiDayPhase.Evening:
                     ChangeShutterState(false, animated);
                     break;
                 default:

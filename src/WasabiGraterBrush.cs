@@ -88,7 +88,7 @@ namespace Sushi
             }
 
             // Temporary target sized like the painted mask; both Paint calls share it by
-            // reference, and it is released at the end.
+            // reference, and it is returned to the pool at the end.
             RenderTexture temporaryRenderTexture = RenderTexture.GetTemporary(visuals.PaintedMaskRenderTexture.descriptor);
             PaintInfoData drawInfo = GetPaintInfoData(paintData, hitInfo);
 
@@ -100,7 +100,7 @@ namespace Sushi
         
             visuals.UpdateMaterials();
 
-            temporaryRenderTexture.Release();
+            RenderTexture.ReleaseTemporary(temporaryRenderTexture);
         }
         
         private PaintData GetPaintData()

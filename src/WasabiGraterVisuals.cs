@@ -54,6 +54,7 @@ namespace Sushi
         protected virtual void OnDestroy()
         {
             paintData.Initialized -= UpdateMaterials;
+            Destroy(PaintedMaskRenderTexture);
         }
 
         #endregion

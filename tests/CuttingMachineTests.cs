@@ -1,6 +1,7 @@
 /*
  * The slicing machine in the example kitchen: a run from clicks to slices in the plate carried
- * off, what it takes in, why a start is refused, and how a run is capped and what it leaves.
+ * off, what it takes in, why a start is refused, and how a run is capped and which entries it
+ * leaves.
  */
 using System.Linq;
 using CS.GUI;
@@ -115,16 +116,16 @@ namespace Sushi.Tests
         }
 
         [Fact]
-        public void ARunStopsAtItsCapAndThenDropsWholeEntriesFromTheEnd()
+        public void ARunStopsAtItsCapAndThenDropsTheWholeSlicedEntriesFromTheStart()
         {
             Kitchen kitchen = StartKitchen();
             SushiCuttingMachine machine = kitchen.CuttingMachine;
+            Feed(kitchen);
+            Feed(kitchen);
             kitchen.Click(kitchen.SalmonProduct);
             kitchen.Player.ActivePart.stats.quantity = 60f;
             kitchen.Click(machine);
             kitchen.StepSeconds(1.2f);
-            Feed(kitchen);
-            Feed(kitchen);
             Container plate = AttachPlate(kitchen);
             SkillSystem.Register(new InstantMachinesPizzaPerk { IsUnlock = true });
             try

@@ -149,6 +149,10 @@ namespace Sushi.Tests
             popup.Show(() => calls += "C", null);
             Press(popup, "confirmButton");
             Assert.Equal(("cxxC", false), (calls, popup.gameObject.activeSelf));
+            EngineHost.SetField(popup, "autoHide", false);
+            popup.Show(() => calls += "D", null);
+            Press(popup, "confirmButton");
+            Assert.Equal("cxxCD", calls);
         }
 
         private static void Press(Component owner, string button) => EngineHost.GetField<Button>(owner, button).Press();

@@ -1,7 +1,8 @@
 /*
  * Special guests in the example's kitchen: one comes to each free special slot during the regular
  * phase, is accepted or declined there, is served, reacts and leaves; the cleanup phase sends the
- * waiting ones away, an accepted order expires, and a behaviour completes only once.
+ * waiting ones away, an accepted order expires, a guest loaded while leaving goes, and a behaviour
+ * completes only once.
  */
 using System;
 using System.Collections.Generic;
@@ -119,20 +120,39 @@ namespace Sushi.Tests
         public void AGuestWhoseWatchdogCompletedItThrowsWhenItArrivesToo()
         {
             Kitchen kitchen = StartKitchen();
-            var data = new SpecialCustomerBehaviourData
-            {
-                currentState = State.HeadingToFinalDestination,
-                targetCheckoutSlot = kitchen.CheckoutStand.SpecialCheckoutSlots[0],
-                finalDestination = new Vector3(20f, 0f, -8f),
-            };
             int completed = 0;
-            var customer = kitchen.CustomersProvider.GetRandomCustomer();
-            customer.Init(new Vector3(-10f, 0f, -8f), Quaternion.identity, null, 0.5f, new SpecialCustomerBehaviour(data, () => completed++), null);
+            var data = Resume(kitchen, State.HeadingToFinalDestination, 20f, () => completed++);
 
             kitchen.StepSeconds(20.5f);
             Assert.Equal((1, State.Done), (completed, data.currentState));
             Assert.Throws<InvalidOperationException>(() => kitchen.StepSeconds(30f));
             Assert.Equal(1, completed);
+        }
+
+        [Fact]
+        public void AGuestLoadedWhileLeavingStandsUpWalksOffAndCompletes()
+        {
+            Kitchen kitchen = StartKitchen();
+            int completed = 0;
+            var data = Resume(kitchen, State.Leaving, -8f, () => completed++);
+
+            kitchen.StepSeconds(5f);
+            Assert.Equal((1, State.Done), (completed, data.currentState));
+        }
+
+        /// <summary>
+        /// A guest at x = -10 resumed in the given state, as a load resumes it, heading to x.
+        /// </summary>
+        private static SpecialCustomerBehaviourData Resume(Kitchen kitchen, State state, float x, Action onComplete)
+        {
+            var data = new SpecialCustomerBehaviourData
+            {
+                currentState = state,
+                targetCheckoutSlot = kitchen.CheckoutStand.SpecialCheckoutSlots[0],
+                finalDestination = new Vector3(x, 0f, -8f),
+            };
+            kitchen.CustomersProvider.GetRandomCustomer().Init(new Vector3(-10f, 0f, -8f), Quaternion.identity, null, 0.5f, new SpecialCustomerBehaviour(data, onComplete), null);
+            return data;
         }
 
         private static SpecialCustomerBehaviour Behaviour(SushiCustomer customer) => EngineHost.GetField<SpecialCustomerBehaviour>(customer, "behaviour");

@@ -190,12 +190,16 @@ namespace Sushi.NigiriCreation
         private void RefreshCurrentRiceBlob()
         {
             // When the blob can no longer make a nigiri, its outline is hidden and the
-            // best-quality rice blob from the providers replaces it, which may leave null.
+            // best-quality rice blob from the providers replaces it and is outlined, which may
+            // leave null.
             if (!NigiriStandHelpers.HasEnoughQuantityToCreateNigiri(currentRiceBlob))
             {
                 currentRiceBlob.ShowOutline(false, false);
 
-                NigiriStandHelpers.TryGetBestQualityRiceBlobForToCreateNigiri(context.Products, out currentRiceBlob);
+                if (NigiriStandHelpers.TryGetBestQualityRiceBlobForToCreateNigiri(context.Products, out currentRiceBlob))
+                {
+                    ShowCurrentRiceBlobOutline();
+                }
             }
         }
 

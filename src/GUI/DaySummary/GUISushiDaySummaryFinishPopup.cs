@@ -39,12 +39,14 @@ namespace Sushi.GUI.DaySummary
 
         /// <summary>
         /// Clearing the callbacks means a click that arrives after Hide invokes nothing, because
-        /// both handlers use null-conditional calls.
+        /// both handlers use null-conditional calls; the listeners that Show added are removed.
         /// </summary>
         public void Hide()
         {
             confirmCallback = null;
             cancelCallback = null;
+            confirmButton.onClick.RemoveListener(ConfirmButtonOnClick);
+            cancelButton.onClick.RemoveListener(CancelButtonOnClick);
             gameObject.SetActive(false);
         }
 

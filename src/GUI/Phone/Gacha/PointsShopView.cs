@@ -97,6 +97,9 @@ namespace Sushi.GUI.Phone.Gacha
 				}
 				else
 				{
+					plusButton.SetPreset(BUTTON_NORMAL_PRESET);
+					minusButton.SetPreset(BUTTON_NORMAL_PRESET);
+					confirmBuyButton.SetPreset(BUTTON_NORMAL_PRESET);
 					plusButton.interactable = valCapped < config.MaxBuyAmount;
 					minusButton.interactable = valCapped > config.MinBuyAmount;
 					confirmBuyButton.interactable = HasEnoughMoney();
