@@ -43,7 +43,7 @@ namespace Sushi
             // Nigiri already formed lie on the stand too, but they are no product to create from.
             var products = new ProductProviderCollection(
                 GetComponentsInChildren<ProductPart>().Where(x => !(x is Nigiri)).ToList(), spawners);
-            if (NigiriStandHelpers.TryGetBestQualityRiceBlobForToCreateNigiri(products, out BlobProductPart riceBlob))
+            if (NigiriStandHelpers.TryGetBestQualityRiceBlobToCreateNigiri(products, out BlobProductPart riceBlob))
             {
                 fsm = new FSM();
                 fsm.ChangeState(new NigiriCreateState(fsm, new CreationStateContext(this, products), riceBlob));
@@ -209,7 +209,7 @@ namespace Sushi
         /// <summary>
         /// The existing cooked-rice blob of the highest quality that holds enough rice for a nigiri.
         /// </summary>
-        public static bool TryGetBestQualityRiceBlobForToCreateNigiri(ProductProviderCollection products, out BlobProductPart blob)
+        public static bool TryGetBestQualityRiceBlobToCreateNigiri(ProductProviderCollection products, out BlobProductPart blob)
         {
             blob = products.ProductIds
                 .Where(Game.Configurations.Sushi.Rice.IsCookedRice)

@@ -546,9 +546,9 @@ namespace Sushi
             for (int i = 0; i < quotient; i++)
             {
                 if (ProductTransformator.TryCreateObject(ObjectType.Product, targetProductId, AttachedContainer.MainSpawnPoint,
-                        cliclabke =>
+                        clickable =>
                         {
-                            ProductPart createdProductPart = cliclabke.GetComponent<ProductPart>();
+                            ProductPart createdProductPart = clickable.GetComponent<ProductPart>();
                             productPartStats.CopyThermalData(createdProductPart.stats);
                             createdProductPart.TriggerBlendTextures();
                             AttachedContainer.ContainsTrigger.Attach(createdProductPart.PhysicsController,

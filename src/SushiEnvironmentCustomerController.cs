@@ -67,7 +67,7 @@ namespace Sushi
 			var timeService = Game.CurrentSushiGameService.SushiTime;
 			yield return new WaitUntil(() => timeService.Initialized &&
 			                                 timeService.CurrentPhase == SushiDayPhase.Regular &&
-			                                 !timeService.CurrentDayPhaseReachedTimeLimited());
+			                                 !timeService.CurrentDayPhaseReachedTimeLimit());
 			yield return new WaitForSeconds(customersConfig.GetRandomEnvironmentCustomerSpawnInterval());
 
 			SpawnCustomer();
@@ -144,7 +144,7 @@ namespace Sushi
 			if (data == null || !IsSaveDataTypeValid(data))
 				return;
 			var saveData = (SaveData)data;
-			if (IsSaveValid(saveData))
+			if (IsSaveInvalid(saveData))
 				return;
 
 			CleanupExistingCustomers();
@@ -210,7 +210,7 @@ namespace Sushi
 		/// Returns true when a check fails, which makes Load stop; false means the save may be
 		/// loaded.
 		/// </summary>
-		private static bool IsSaveValid(SaveData data)
+		private static bool IsSaveInvalid(SaveData data)
 		{
 			
 			if (!CheckCollectionsNonNull(data))

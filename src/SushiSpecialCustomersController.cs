@@ -36,7 +36,7 @@ namespace Sushi
         {
             var timeService = Game.CurrentSushiGameService.SushiTime;
             if (customersConfig == null || !timeService.Initialized || timeService.CurrentPhase != SushiDayPhase.Regular
-                || timeService.CurrentDayPhaseReachedTimeLimited())
+                || timeService.CurrentDayPhaseReachedTimeLimit())
             {
                 return;
             }

@@ -42,7 +42,7 @@ namespace Sushi
 
         public float GetPhaseLength(SushiDayPhase phase) => config.GetPhaseSeconds(phase);
 
-        public bool CurrentDayPhaseReachedTimeLimited() => CurrentPhaseTime >= GetPhaseLength(CurrentPhase);
+        public bool CurrentDayPhaseReachedTimeLimit() => CurrentPhaseTime >= GetPhaseLength(CurrentPhase);
 
         public bool CanSkipPhase => Initialized && !IsDayOver;
 
@@ -54,7 +54,7 @@ namespace Sushi
             }
 
             CurrentPhaseTime += deltaTime;
-            if (TimeLimitEnabled && CurrentDayPhaseReachedTimeLimited())
+            if (TimeLimitEnabled && CurrentDayPhaseReachedTimeLimit())
             {
                 SkipPhase();
             }

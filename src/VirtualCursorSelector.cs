@@ -130,13 +130,13 @@ namespace Sushi
         {
             // Fails both when nothing is targeted and when the target is a different Clickable
             // subtype; target is then null.
-            if (currentTarget is T wasabiContainer == false)
+            if (currentTarget is T typedTarget == false)
             {
                 target = null;
                 return false;
             }
 
-            target = wasabiContainer;
+            target = typedTarget;
             return true;
         }
         

@@ -196,7 +196,7 @@ namespace Sushi.NigiriCreation
             {
                 currentRiceBlob.ShowOutline(false, false);
 
-                if (NigiriStandHelpers.TryGetBestQualityRiceBlobForToCreateNigiri(context.Products, out currentRiceBlob))
+                if (NigiriStandHelpers.TryGetBestQualityRiceBlobToCreateNigiri(context.Products, out currentRiceBlob))
                 {
                     ShowCurrentRiceBlobOutline();
                 }
