@@ -66,7 +66,7 @@ namespace Sushi.Example
             Wire(WasabiPaintData, "paintCollider", paintCollider);
 
             WasabiRoot = Add<Product>("WasabiRootBox", new Vector3(3f, 0f, -3f));
-            Wire(WasabiRoot, "id", 6026);
+            Wire(WasabiRoot, "id", (int) ProductID.Wasabi);
             WasabiContainer = Add<Container>("WasabiBowl", new Vector3(5f, 0f, -3f));
             MixingSpoon = Add<SushiMixingSpoon>("MixingSpoon", new Vector3(6f, 0f, -3f));
             WasabiCounterSpot = Add<SpawnPoint>("WasabiCounterSpot", new Vector3(4f, 0f, -4f));

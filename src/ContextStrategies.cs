@@ -56,7 +56,7 @@ namespace Sushi
     /// </summary>
     public class GrateWasabiStrategy : IContextStrategy
     {
-        private const int WASABI_ROOT_ID = 6026;
+        private const int WASABI_ROOT_ID = (int) ProductID.Wasabi;
 
         public bool CanExecute(ContextObjectData source, ContextObjectData destination)
         {

@@ -294,7 +294,7 @@ namespace Sushi
 		}
 
 		/// <summary>
-		/// Only the horizontal offset counts. Past 0.05 units (0.0025 squared), for example an
+		/// Only the horizontal offset counts, compared squared. Past 0.05 units, for example an
 		/// offset of 0.06 giving 0.0036, the guest is put back on the target's x and z, keeps its
 		/// own height and an error is logged.
 		/// </summary>
@@ -304,7 +304,7 @@ namespace Sushi
 			var currentPos = Owner.transform.position;
 			targetPos.y  = 0f;
 			currentPos.y = 0f;
-			if ((targetPos - currentPos).sqrMagnitude > 0.0025000002f)
+			if ((targetPos - currentPos).sqrMagnitude > 0.05f * 0.05f)
 			{
 				Owner.transform.position = new UnityEngine.Vector3(targetPos.x, Owner.transform.position.y, targetPos.z);
 				UnityEngine.Debug.LogError(

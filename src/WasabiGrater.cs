@@ -103,7 +103,7 @@ namespace Sushi
             Clicked?.Invoke();
             
             if (Player.Me.ActivePart != null && 
-                Player.Me.ActivePart.ID == 6026)
+                Player.Me.ActivePart.ID == (int) ProductID.Wasabi)
             {
                 if (CanStartGrating())
                 {

@@ -296,9 +296,9 @@ namespace Sushi.GUI.Phone.Gacha
 			else
 			{
 				EventSystem.current.SetSelectedGameObject(null);
-				plusButton.SetPreset(0);
-				minusButton.SetPreset(0);
-				confirmBuyButton.SetPreset(0);
+				plusButton.SetPreset(BUTTON_NORMAL_PRESET);
+				minusButton.SetPreset(BUTTON_NORMAL_PRESET);
+				confirmBuyButton.SetPreset(BUTTON_NORMAL_PRESET);
 				
 				plusButton.interactable = CurrentStagedPoints < config.MaxBuyAmount;
 				minusButton.interactable = CurrentStagedPoints > config.MinBuyAmount;
