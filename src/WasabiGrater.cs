@@ -120,7 +120,7 @@ namespace Sushi
         }
 
         /// <summary>
-        ///     Checks whether the Waasbi Grater tool can start a minigame.
+        ///     Checks whether the Wasabi Grater tool can start a minigame.
         /// </summary>
         /// <returns>True if the Wasabi Grater tool is up, false otherwise.</returns>
         public bool CanStartGrating()

@@ -1,6 +1,6 @@
 /*
  * Wasabi grating and collecting on the example's grater, played through clicks and the minigame
- * axes: the whole job, the progress and the sound, the cancel, the refusals, a click while grating,
+ * axes: a whole grating, the progress and the sound, the cancel, the refusals, a click while grating,
  * the counter spot and the brush's stamps.
  */
 using System.Linq;

@@ -46,7 +46,7 @@ namespace CS.GUI
         protected override void DoStateTransition(Selectable.SelectionState state, bool instant)
         {
             base.DoStateTransition(state, instant);
-            CurrentSelectionState = (CS.GUI.SelectionState) (int) state;
+            CurrentSelectionState = (CS.GUI.SelectionState) state;
             SelectionStateChanged?.Invoke(instant);
         }
 
